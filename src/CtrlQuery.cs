@@ -12,7 +12,7 @@ using PELDEBEX.Library.ControlLibrary;
 using PELDEBEX.Library.SearchIndex;
 using PELDEBEX.ServerCluster.Search;
 using PELDEBEX.Client.Language;
-using PELDEBEX.ServerCluster.Object;
+using PELDEBEX.ServerCluster.Email;
 using System.Drawing;
 using PELDEBEX.Utils.Common;
 using PELDEBEX.ServerCluster.Module;
@@ -845,6 +845,39 @@ namespace PELDEBEX.Client.Search.Main
             foreach (string value in IndexLib.GetFieldOperators(pair.Type, pair.Field, texto))
             {
                 combo.Properties.Items.Add(value);
+            }
+        }
+
+        /// <summary>
+        /// Fills the value-id list with the items of the chosen value type: rosters for sent
+        /// conversation details, else the entity items of that type's entity type, which
+        /// QueryToControls and CriterioValueId_SelectedValueChanged read back.
+        /// </summary>
+        public void PopulateValueIds(string valueType, ComboBoxEdit combo)
+        {
+            combo.Properties.Items.Clear();
+            combo.SelectedIndex = -1;
+
+            if (valueType == null)
+            {
+                combo.Enabled = false;
+                return;
+            }
+
+            combo.Enabled = true;
+            ResultType type = Entity.GetResultType(valueType);
+            if (type == ResultType.SentConversationDetail)
+            {
+                foreach (RosterListView roster in Access.Cache.Shared.CommonDB.LoadRosters())
+                {
+                    combo.Properties.Items.Add(roster);
+                }
+                return;
+            }
+
+            foreach (IEntityItem item in Access.Cache.Shared.CommonDB.LoadAll(GetEntityType(type)))
+            {
+                combo.Properties.Items.Add(item);
             }
         }
 

@@ -9,12 +9,10 @@ using DevExpress.XtraTab;
 
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Attributes;
-using PELDEBEX.Client.Framework.Controls;
 using PELDEBEX.Client.Framework.Search.EventArgs;
 using PELDEBEX.Client.Language;
 
 using PELDEBEX.ServerCluster.Search;
-using PELDEBEX.ServerCluster.Utils;
 
 namespace PELDEBEX.Client.Search.Main
 {

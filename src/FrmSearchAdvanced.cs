@@ -65,7 +65,7 @@ namespace PELDEBEX.Client.Search.Main
             DialogResult = DialogResult.Cancel;
             // The condition editor is created from the module registry by key, not constructed
             // here.
-            m_ctrlAdvancedSearch = (CtrlSearchAdvanced)ModuleInfoCollection.InstanceOf()["Module.CtrlSearchAdvanced.CS"].CreateModule();
+            m_ctrlAdvancedSearch = (CtrlSearchAdvanced)ModuleInfoCollection.InstanceOf()["Search.Modules.AdvancedSearch"].CreateModule();
             m_ctrlAdvancedSearch.Dock = DockStyle.Fill;
             m_pnlAdvancedSearch.Controls.Add(m_ctrlAdvancedSearch);
             _LoadLanguage();
@@ -372,7 +372,7 @@ namespace PELDEBEX.Client.Search.Main
             CancelButton = m_btnCancel;
             ClientSize = new Size(829, 654);
             Controls.Add(m_tblManager);
-            Icon = ((Icon)(resources.GetObject("$this.Icon")));
+            Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             Name = "FrmSearchAdvanced";
             Text = "Advanced Search";
             Load += _OnForm_Load;

@@ -7,7 +7,7 @@ using PELDEBEX.Utils.Common;
 
 namespace PELDEBEX.Client.Search.Main {
     public static class SearchUtils {
-        public static IList<Condition> FilterEmptyCondition(IList<Condition> conditions) {
+        public static IList<Condition> FilterEmptyCondition(this IList<Condition> conditions) {
             if (conditions == null) {
                 throw new ArgumentNullException("conditions");
             }

@@ -15,6 +15,13 @@ namespace PELDEBEX.Client.Search.Main {
         /// Returning the label makes list and combo controls show the label instead of the type
         /// name.
         /// </summary>
+        /// <summary>
+        /// The TypeHelper a list item carries as its value.
+        /// </summary>
+        public static TypeHelper Convert(object value) {
+            return (TypeHelper)value;
+        }
+
         public override string ToString() {
             return TypeString;
         }

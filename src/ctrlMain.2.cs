@@ -19,21 +19,11 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using System.IO;
 using PELDEBEX.Client.Framework.Search.EventArgs;
-using PELDEBEX.Client.Framework.Search.Provider;
 using PELDEBEX.Client.Framework.Email.Preview.EventArgs;
-using PELDEBEX.Client.Framework.Email.Modules.PreviewEmail;
-using PELDEBEX.Client.Framework.Email.Modules.Editor;
 using PELDEBEX.Client.Framework.Email.Editor.EventArgs;
 using PELDEBEX.Client.Framework.Email.Action.EventArgs;
-using PELDEBEX.Client.Framework.Email.Preview.Modules;
-using PELDEBEX.Client.Framework.Email.Provider;
 using PELDEBEX.Client.Framework.Calendar.Editor.EventArgs;
-using PELDEBEX.Client.Framework.Phone.Provider;
-using PELDEBEX.Client.Framework.Recording.Provider;
 using PELDEBEX.Client.Framework.Recording.Viewer.EventArgs;
-using PELDEBEX.Client.Framework.Note.Provider;
-using PELDEBEX.Client.Framework.Fax.Provider;
-using PELDEBEX.Client.Framework.Scan.Provider;
 using PELDEBEX.ServerCluster.Search;
 using PELDEBEX.ServerCluster.Common;
 using PELDEBEX.ServerCluster.Email;
@@ -50,26 +40,16 @@ using PELDEBEX.Client.Config;
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Attributes;
 using PELDEBEX.Client.Framework.Business;
-using PELDEBEX.Client.Framework.Controls;
-using PELDEBEX.Client.Framework.Entity.EntityDetail;
 using PELDEBEX.Client.Framework.Entity.EntityDetail.EventArgs;
-using PELDEBEX.Client.Framework.Entity.Provider;
 using PELDEBEX.Client.Framework.Generic;
-using PELDEBEX.Client.Framework.Main;
 using PELDEBEX.Client.Framework.Main.BusinessPanel.EventArgs;
-using PELDEBEX.Client.Framework.Main.EventArgs;
-using PELDEBEX.Client.Framework.Main.Shell;
 using PELDEBEX.Client.Framework.Main.Shell.EventArgs;
 using PELDEBEX.Client.Framework.Main.Shell.Types;
 using PELDEBEX.Client.Framework.Note.Action.EventArgs;
-using PELDEBEX.Client.Framework.Opportunity.Provider;
 using PELDEBEX.Client.Framework.Phone.Action.EventArgs;
-using PELDEBEX.Client.Framework.Recording.Action.EventArgs;
-using PELDEBEX.Client.Framework.Scan.Action.EventArgs;
 using PELDEBEX.Client.Icon;
 using PELDEBEX.Client.Language;
 using PELDEBEX.Client.Access.Proxy;
-using PELDEBEX.Client.Depot.Provider;
 
 namespace PELDEBEX.Client.Search.Main
 {
@@ -254,7 +234,7 @@ namespace PELDEBEX.Client.Search.Main
         private EventArgs OnSearchAdvanced(string key, object sender, EventArgs e)
         {
             // Call new search form
-            using (frmSearchAdvanced frmSearch = new frmSearchAdvanced())
+            using (FrmSearchAdvanced frmSearch = new FrmSearchAdvanced())
             {
                 if (frmSearch.ShowDialog(Client.Global.Global.FrmMain) == DialogResult.OK)
                 {
@@ -1090,7 +1070,7 @@ namespace PELDEBEX.Client.Search.Main
 
             // Show that navbar
             Actions.PerformAction("Main.Shell.Modules.frmMain", "Main.Shell.SupportedKeys.ShowNavBarItem", this,
-                                  new ShowNavBarItemArgs(Utils.ConvertEntityType(type)));
+                                  new ShowNavBarItemArgs(Framework.Main.Shell.Types.Utils.ConvertEntityType(type)));
             // Select that item
             Actions.PerformAction("Main.BusinessPanel.Modules.ctrlBusinessPanel", "Main.BusinessPanel.SupportedKeys.SelectItems", this, selArgs);
         }

@@ -7,7 +7,6 @@ using PELDEBEX.Client.Framework.Business;
 using PELDEBEX.Library.ControlLibrary;
 using PELDEBEX.Library.SearchIndex;
 using DevExpress.XtraEditors;
-using PELDEBEX.ServerCluster.Employee;
 using PELDEBEX.Library.ClientLibrary;
 using PELDEBEX.ServerCluster.Search;
 using PELDEBEX.ServerCluster.Entity;

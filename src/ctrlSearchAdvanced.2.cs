@@ -8,20 +8,11 @@ using DevExpress.XtraGrid.Columns;
 using log4net;
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Attributes;
-using PELDEBEX.Client.Framework.Proxy;
 using PELDEBEX.Client.Framework.Search.EventArgs;
-using PELDEBEX.Client.Library.SearchIndex;
-using PELDEBEX.Client.Library;
-using PELDEBEX.Client.Search.Config;
-using PELDEBEX.Client.Framework.Cache.Location;
 using PELDEBEX.Client.Config;
 using PELDEBEX.ServerCluster.Search;
-using PELDEBEX.ServerCluster.Base;
 
-using config = PELDEBEX.Client.Framework.config;
 using DevExpress.XtraTab;
-using PELDEBEX.Client.Framework.Cache.People;
-using PELDEBEX.Client.Search.Process;
 using System.Collections;
 
 namespace PELDEBEX.Client.Search.Main

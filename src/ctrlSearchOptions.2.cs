@@ -10,7 +10,6 @@ using PELDEBEX.ServerCluster.Search;
 using DevExpress.XtraEditors;
 using PELDEBEX.Library.SearchIndex;
 using System.Data;
-using PELDEBEX.Library.CommonLibrary;
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Attributes;
 using PELDEBEX.Client.Framework.Search.EventArgs;
@@ -43,7 +42,7 @@ namespace PELDEBEX.Client.Search.Main
         private DevExpress.XtraEditors.GroupControl m_grpFilters;
         private ResultType m_selectedType;
         private PELDEBEX.ServerCluster.Search.SearchOptions m_searchOptions;
-        private PELDEBEX.Library.CommonLibrary.SerializableDictionary<PELDEBEX.ServerCluster.Search.ResultType, PELDEBEX.Library.CommonLibrary.SerializableDictionary<string, int>> m_fieldWidths;
+        private PELDEBEX.Utils.Common.SerializableDictionary<PELDEBEX.ServerCluster.Search.ResultType, PELDEBEX.Utils.Common.SerializableDictionary<string, int>> m_fieldWidths;
         private bool m_isReporting;
 
         /// <summary> 
@@ -370,7 +369,7 @@ namespace PELDEBEX.Client.Search.Main
         #endregion
 
         public PELDEBEX.ServerCluster.Search.SearchOptions SearchOptions { get => m_searchOptions; set => m_searchOptions = value; }
-        public PELDEBEX.Library.CommonLibrary.SerializableDictionary<PELDEBEX.ServerCluster.Search.ResultType, PELDEBEX.Library.CommonLibrary.SerializableDictionary<string, int>> FieldWidths { get => m_fieldWidths; set => m_fieldWidths = value; }
+        public PELDEBEX.Utils.Common.SerializableDictionary<PELDEBEX.ServerCluster.Search.ResultType, PELDEBEX.Utils.Common.SerializableDictionary<string, int>> FieldWidths { get => m_fieldWidths; set => m_fieldWidths = value; }
         public bool IsReporting { get => m_isReporting; set => m_isReporting = value; }
 
         #region Constructors
@@ -454,7 +453,7 @@ namespace PELDEBEX.Client.Search.Main
                     m_cboType.Properties.Items.Add(new ResultTypeHelper(type));
                     if (!FieldWidths.ContainsKey(type))
                     {
-                        FieldWidths.Add(type, new PELDEBEX.Library.CommonLibrary.SerializableDictionary<string, int>());
+                        FieldWidths.Add(type, new PELDEBEX.Utils.Common.SerializableDictionary<string, int>());
                         // Each newly seeded type takes its field list from SearchOptions, so that
                         // type must already have an entry in FieldNames.
                         List<string> fields = SearchOptions.FieldNames[type];
@@ -691,7 +690,7 @@ namespace PELDEBEX.Client.Search.Main
             // A type can reach this point without an entry in FieldWidths, so an empty map is
             // created before it is indexed.
             if (!FieldWidths.ContainsKey(m_selectedType))
-                FieldWidths.Add(m_selectedType, new PELDEBEX.Library.CommonLibrary.SerializableDictionary<string, int>());
+                FieldWidths.Add(m_selectedType, new PELDEBEX.Utils.Common.SerializableDictionary<string, int>());
 
             foreach (FieldNameCaption fc in m_lstSelectedFields.Items)
             {
