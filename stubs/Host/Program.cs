@@ -46,6 +46,7 @@ namespace PELDEBEX.Host
             modules.Register(typeof(CtrlSearchAdvanced));
             modules.Register(typeof(CtrlSearchOptions));
             form.Dock(modules[MainForm.SearchManager].CreateModule(form, true));
+            Client.Language.LanguageService.SetLanguage("en");
             return form;
         }
     }

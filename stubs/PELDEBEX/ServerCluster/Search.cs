@@ -8,10 +8,10 @@ using PELDEBEX.Utils.Common;
 namespace PELDEBEX.ServerCluster.Search
 {
     /// <summary>
-    /// Result types as distinct flag bits, so a set of types can be masked. The types the schema
-    /// knows come first; names only older screens use follow. Entity and Item are masks.
+    /// Result types as distinct bits, so a set of types can be masked (not marked [Flags], so that
+    /// each single type prints by its own name). The types the schema knows come first; names only
+    /// older screens use follow. Entity and Item are masks.
     /// </summary>
-    [Flags]
     public enum ResultType : long
     {
         None = 0,
