@@ -129,7 +129,10 @@ namespace DevExpress.XtraEditors
         protected virtual void ApplyProperties()
         {
             ReadOnly = m_properties.ReadOnly;
-            AutoSize = m_properties.AutoHeight;
+            if (!Multiline && AutoSize != m_properties.AutoHeight)
+            {
+                AutoSize = m_properties.AutoHeight;
+            }
             BorderStyle = m_properties.BorderStyle == BorderStyles.NoBorder
                 ? System.Windows.Forms.BorderStyle.None
                 : System.Windows.Forms.BorderStyle.Fixed3D;
@@ -191,6 +194,11 @@ namespace DevExpress.XtraEditors
     /// </summary>
     public class MemoEdit : TextEdit
     {
+        public MemoEdit()
+        {
+            AutoSize = false;
+        }
+
         public new RepositoryItemMemoEdit Properties
         {
             get { return (RepositoryItemMemoEdit)base.Properties; }
@@ -206,7 +214,6 @@ namespace DevExpress.XtraEditors
             Multiline = true;
             WordWrap = true;
             base.ApplyProperties();
-            AutoSize = false;
             ScrollBars = Properties.ScrollBars;
         }
     }
@@ -325,14 +332,18 @@ namespace DevExpress.XtraEditors
             }
         }
 
+        /// <summary>
+        /// Makes sure SelectedValueChanged accompanies each index change, whether the runtime
+        /// raises it before or during SelectedIndexChanged or not at all.
+        /// </summary>
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
-            m_selectedValueChangedRaised = false;
             base.OnSelectedIndexChanged(e);
             if (!m_selectedValueChangedRaised)
             {
                 OnSelectedValueChanged(e);
             }
+            m_selectedValueChangedRaised = false;
             EditValueChanged?.Invoke(this, e);
         }
 
@@ -420,8 +431,16 @@ namespace DevExpress.XtraEditors
         }
     }
 
+    /// <summary>
+    /// A list box that fills its bounds rather than snapping to whole items.
+    /// </summary>
     public class ListBoxControl : ListBox, ISupportInitialize
     {
+        public ListBoxControl()
+        {
+            IntegralHeight = false;
+        }
+
         public int ItemCount
         {
             get { return Items.Count; }

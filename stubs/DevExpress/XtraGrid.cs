@@ -121,22 +121,167 @@ namespace DevExpress.XtraGrid
     }
 
     /// <summary>
-    /// The DataGridView inside a GridControl. It reports when its vertical scroll bar appears or
-    /// disappears, since that changes the width left for the columns.
+    /// The DataGridView inside a GridControl. It reports focus and selection changes once per
+    /// mouse or key action (the DataGridView changes rows one at a time), leaves out the changes it
+    /// makes itself when it rebinds or is disposed, and tells when it has rebound. It also reports
+    /// when its vertical scroll bar appears or disappears, since that changes the width left for
+    /// the columns.
     /// </summary>
     internal class GridDataGridView : DataGridView
     {
+        private int m_batchDepth;
+        private int m_internalDepth;
+        private bool m_stateChangedInBatch;
+
         public GridDataGridView()
         {
             DoubleBuffered = true;
             VerticalScrollBar.VisibleChanged += (s, e) => VerticalScrollBarVisibleChanged?.Invoke(this, EventArgs.Empty);
         }
 
+        public event EventHandler StateChanged;
+
+        public event EventHandler Rebound;
+
         public event EventHandler VerticalScrollBarVisibleChanged;
 
         public bool VerticalScrollBarVisible
         {
             get { return VerticalScrollBar.Visible; }
+        }
+
+        protected override void OnCurrentCellChanged(EventArgs e)
+        {
+            base.OnCurrentCellChanged(e);
+            NotifyStateChanged();
+        }
+
+        protected override void OnSelectionChanged(EventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            NotifyStateChanged();
+        }
+
+        /// <summary>
+        /// A right-button press keeps the selection, so a context menu acts on the selected rows.
+        /// </summary>
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Right)
+            {
+                return;
+            }
+            BeginBatch();
+            try
+            {
+                base.OnMouseDown(e);
+            }
+            finally
+            {
+                EndBatch();
+            }
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            BeginBatch();
+            try
+            {
+                base.OnMouseUp(e);
+            }
+            finally
+            {
+                EndBatch();
+            }
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            BeginBatch();
+            try
+            {
+                base.OnKeyDown(e);
+            }
+            finally
+            {
+                EndBatch();
+            }
+        }
+
+        protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+        {
+            BeginBatch();
+            try
+            {
+                return base.ProcessDataGridViewKey(e);
+            }
+            finally
+            {
+                EndBatch();
+            }
+        }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            m_internalDepth++;
+            try
+            {
+                base.OnHandleCreated(e);
+            }
+            finally
+            {
+                m_internalDepth--;
+            }
+            Rebound?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected override void OnBindingContextChanged(EventArgs e)
+        {
+            m_internalDepth++;
+            try
+            {
+                base.OnBindingContextChanged(e);
+            }
+            finally
+            {
+                m_internalDepth--;
+            }
+            Rebound?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            m_internalDepth++;
+            base.Dispose(disposing);
+        }
+
+        private void NotifyStateChanged()
+        {
+            if (m_internalDepth > 0)
+            {
+                return;
+            }
+            if (m_batchDepth > 0)
+            {
+                m_stateChangedInBatch = true;
+                return;
+            }
+            StateChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void BeginBatch()
+        {
+            m_batchDepth++;
+        }
+
+        private void EndBatch()
+        {
+            m_batchDepth--;
+            if (m_batchDepth == 0 && m_stateChangedInBatch)
+            {
+                m_stateChangedInBatch = false;
+                StateChanged?.Invoke(this, EventArgs.Empty);
+            }
         }
     }
 }
@@ -770,8 +915,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             m_grid = gridControl.Grid;
             m_grid.CellValueNeeded += Grid_CellValueNeeded;
             m_grid.CellFormatting += Grid_CellFormatting;
-            m_grid.CurrentCellChanged += Grid_StateChanged;
-            m_grid.SelectionChanged += Grid_StateChanged;
+            m_grid.StateChanged += Grid_StateChanged;
+            m_grid.Rebound += Grid_Rebound;
             m_grid.ColumnWidthChanged += Grid_ColumnWidthChanged;
             m_grid.ColumnDisplayIndexChanged += Grid_ColumnDisplayIndexChanged;
             m_grid.DoubleClick += Grid_DoubleClick;
@@ -791,8 +936,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 m_grid.CellValueNeeded -= Grid_CellValueNeeded;
                 m_grid.CellFormatting -= Grid_CellFormatting;
-                m_grid.CurrentCellChanged -= Grid_StateChanged;
-                m_grid.SelectionChanged -= Grid_StateChanged;
+                m_grid.StateChanged -= Grid_StateChanged;
+                m_grid.Rebound -= Grid_Rebound;
                 m_grid.ColumnWidthChanged -= Grid_ColumnWidthChanged;
                 m_grid.ColumnDisplayIndexChanged -= Grid_ColumnDisplayIndexChanged;
                 m_grid.DoubleClick -= Grid_DoubleClick;
@@ -973,6 +1118,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         private void SyncRowCount()
         {
+            EnsureLayout();
             if (m_grid == null || m_grid.ColumnCount == 0)
             {
                 return;
@@ -998,6 +1144,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         /// </summary>
         private void PushState()
         {
+            EnsureLayout();
             if (m_grid == null || m_grid.ColumnCount == 0)
             {
                 return;
@@ -1006,7 +1153,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             m_syncing = true;
             try
             {
-                DataGridViewColumn first = m_grid.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
+                DataGridViewColumn first = m_grid.Columns.Cast<DataGridViewColumn>()
+                    .Where(c => c.Visible).OrderBy(c => c.DisplayIndex).FirstOrDefault();
                 if (first != null && m_focused >= 0 && m_focused < m_grid.RowCount)
                 {
                     m_grid.CurrentCell = m_grid[first.Index, m_focused];
@@ -1058,6 +1206,15 @@ namespace DevExpress.XtraGrid.Views.Grid
                 m_selected.Add(m_focused);
             }
             RaiseStateEvents(prevFocused, prevSelected);
+        }
+
+        /// <summary>
+        /// The DataGridView moves to its first row when it rebinds; the view's own focus and
+        /// selection are shown again.
+        /// </summary>
+        private void Grid_Rebound(object sender, EventArgs e)
+        {
+            PushState();
         }
 
         private void OnSelectionOptionsChanged()

@@ -2,6 +2,7 @@
 // .FormLibrary): value editors for search conditions, list items, the background worker and the
 // message box.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Threading;
@@ -182,21 +183,32 @@ namespace PELDEBEX.Library.FormLibrary
         }
     }
 
+    /// <summary>The client's message box: a real one, unless a test asks for answers without showing.</summary>
     public static class PELDEBEXMessageBox
     {
+        /// <summary>When set, each message is recorded in Shown and answered with this instead of shown.</summary>
+        public static DialogResult? AutoAnswer { get; set; }
+
+        public static List<string> Shown { get; } = new List<string>();
+
         public static DialogResult Show(string text, string caption)
         {
-            return MessageBox.Show(text, caption);
+            return Show(null, text, caption, MessageBoxButtons.OK, MessageBoxIcon.None);
         }
 
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
-            return MessageBox.Show(text, caption, buttons, icon);
+            return Show(null, text, caption, buttons, icon);
         }
 
         public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
-            return MessageBox.Show(owner, text, caption, buttons, icon);
+            if (AutoAnswer.HasValue)
+            {
+                Shown.Add(caption + ": " + text);
+                return AutoAnswer.Value;
+            }
+            return owner == null ? MessageBox.Show(text, caption, buttons, icon) : MessageBox.Show(owner, text, caption, buttons, icon);
         }
     }
 
