@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Newtonsoft.Json;
@@ -62,6 +63,27 @@ namespace Search.Tests
             }
             Application.DoEvents();
             return done();
+        }
+
+        /// <summary>
+        /// Acts on the next open form of type T once it is shown (a dialog's modal loop runs the
+        /// timer), then stops.
+        /// </summary>
+        public static void WhenShown<T>(Action<T> act) where T : Form
+        {
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible);
+                if (form == null)
+                {
+                    return;
+                }
+                timer.Stop();
+                timer.Dispose();
+                act(form);
+            };
+            timer.Start();
         }
 
         public void Dispose()

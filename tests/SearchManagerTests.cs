@@ -1,27 +1,118 @@
+using System;
 using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using DevExpress.XtraGrid.Views.Grid;
 using PELDEBEX.Client.Framework;
+using PELDEBEX.Client.Framework.Main.BusinessPanel.DragItems;
 using PELDEBEX.Client.Framework.Search.EventArgs;
+using PELDEBEX.Client.Search.Main;
 using PELDEBEX.Host;
+using PELDEBEX.Library.FormLibrary;
 using Xunit;
 
 namespace Search.Tests
 {
+    /// <summary>The search manager (CtrlMain) as the host creates it: search, paging and the result actions.</summary>
     [Collection("host")]
-    public class SearchManagerTests
+    public class SearchManagerTests : IDisposable
     {
-        [Fact]
-        public void SimpleSearch_FromTheHost_ListsEachResultTypeWithItsTotal()
+        private readonly HostSession _session = new HostSession();
+        private readonly ImageListBoxControl _types;
+        private readonly GridView _grid;
+
+        public SearchManagerTests()
         {
-            using (HostSession session = new HostSession())
+            _types = HostSession.Field<ImageListBoxControl>(_session.SearchManager, "lboxObjectType");
+            _grid = HostSession.Field<GridView>(_session.SearchManager, "gridViewRelated");
+            PELDEBEXMessageBox.AutoAnswer = DialogResult.OK;
+            PELDEBEXMessageBox.Shown.Clear();
+        }
+
+        public void Dispose()
+        {
+            PELDEBEXMessageBox.AutoAnswer = null;
+            _session.Dispose();
+        }
+
+        private void Search(string text)
+        {
+            Actions.PerformAction(MainForm.SearchManager, ActionId.SearchTextUpdated, _session.Form, new SearchRequestArgs(text));
+            HostSession.Pump(() => _types.Items.Count > 0);
+        }
+
+        private void Show(string pluralName)
+        {
+            _types.SelectedIndex = _types.Items.Cast<object>().ToList().FindIndex(i => i.ToString().StartsWith(pluralName + " "));
+            HostSession.Pump(() => _grid.RowCount > 0);
+        }
+
+        private SimpleButton Button(string name)
+        {
+            return HostSession.Field<SimpleButton>(_session.SearchManager, name);
+        }
+
+        private string[] Names()
+        {
+            return Enumerable.Range(0, _grid.RowCount).Select(i => (string)_grid.GetDataRow(i)["name"]).ToArray();
+        }
+
+        [Fact]
+        public void SimpleSearch_ListsEachResultTypeWithItsTotal_AndNothingFoundSaysSo()
+        {
+            Search("oak");
+
+            Assert.Equal(new[] { "Contacts (1)", "Companies (1)", "Notes (1)", "Emails (1)" }, _types.Items.Cast<object>().Select(i => i.ToString()));
+            Show("Contacts");
+            Assert.Equal(new[] { "Ivy Stone" }, Names());
+            Assert.Equal(new[] { " ", "Name", "Email", "Phone", "City" }, _grid.Columns.OrderBy(c => c.VisibleIndex).Select(c => c.Caption));
+
+            Search("nowhere-to-be-found");
+            Assert.True(HostSession.Pump(() => PELDEBEXMessageBox.Shown.Count > 0));
+            Assert.Equal("Nothing Found: No matched results!", PELDEBEXMessageBox.Shown.Single());
+            Assert.Empty(_types.Items);
+        }
+
+        [Fact]
+        public void Paging_MovesThroughThePagesOfOneType_AndKeepsTheOtherTypesCounts()
+        {
+            Search("pinewood");
+            Show("Contacts");
+            CtrlPageNavigator navigator = HostSession.Field<CtrlPageNavigator>(_session.SearchManager, "ctrlPageNavigator");
+            Assert.Equal(30, _grid.RowCount);
+            Assert.Equal("1 / 2", navigator.TextCaption);
+            Assert.False(navigator.PrevEnabled || navigator.FirstEnabled || navigator.PrevPageEnabled);
+
+            HostSession.Field<SimpleButton>(navigator, "m_nextButton").PerformClick();
+            Assert.True(HostSession.Pump(() => _grid.RowCount == 5));
+
+            Assert.Equal("2 / 2", navigator.TextCaption);
+            Assert.Equal(Enumerable.Range(30, 5).Select(i => "Walker " + i), Names());
+            Assert.True(navigator.PrevEnabled && navigator.FirstEnabled && navigator.PrevPageEnabled);
+            Assert.False(navigator.NextEnabled || navigator.LastEnabled || navigator.NextPageEnabled);
+            Assert.Contains("Companies (1)", _types.Items.Cast<object>().Select(i => i.ToString()));
+
+            HostSession.Field<SimpleButton>(navigator, "m_prevPageButton").PerformClick();
+            Assert.True(HostSession.Pump(() => _grid.RowCount == 30));
+            Assert.Equal("1 / 2", navigator.TextCaption);
+        }
+
+        [Fact]
+        public void OpenAndLocate_SendTheActionForTheRecordsTypeToTheHost()
+        {
+            Search("ivy");
+            Show("Contacts");
+            Guid ivy = (Guid)_grid.GetFocusedDataRow()[PELDEBEX.ServerCluster.Module.CV.ID];
+
+            Button("btnReviewItem").PerformClick();
+            Button("btnSelectRecord").PerformClick();
+
+            Assert.Equal(new[]
             {
-                DevExpress.XtraEditors.ImageListBoxControl types = HostSession.Field<DevExpress.XtraEditors.ImageListBoxControl>(session.SearchManager, "lboxObjectType");
-
-                Actions.PerformAction(MainForm.SearchManager, ActionId.SearchTextUpdated, session.Form, new SearchRequestArgs("oak"));
-
-                Assert.True(HostSession.Pump(() => types.Items.Count > 0));
-                Assert.Equal(new[] { "Contacts (1)", "Companies (1)", "Notes (1)", "Emails (1)" },
-                    types.Items.Cast<object>().Select(i => i.ToString()));
-            }
+                "Entity <- Action.Update LoadFormArgs(Entity=Contact:" + ivy + ")",
+                "ShowNavBarItem <- Action.Show ShowNavBarItemArgs(Item=Contact)",
+                "BusinessPanel <- Action.SelectItems SelectItemsArgs(EntityType=Contact, ItemType=Undefined, Items=[Contact:" + ivy + "], Item=null)"
+            }, HostLog.Entries);
         }
     }
 }
