@@ -10,7 +10,7 @@ out=tests/bin/Release/net48
 mkdir -p tests/results
 export PELDEBEX_SETTINGS_DIR=$(mktemp -d)
 export MONO_IOMAP=all
-xvfb-run -a -s "-screen 0 1280x900x24" mono "$runner" "$out/Search.Tests.dll" -noshadow -parallel none -xml tests/results/results.xml
+timeout 1200 xvfb-run -a -s "-screen 0 1280x900x24" mono "$runner" "$out/Search.Tests.dll" -noshadow -parallel none -xml tests/results/results.xml
 code=$?
 if [ -f tests/results/results.xml ]; then
   total=$(grep -o '<assembly [^>]*' tests/results/results.xml | grep -o ' total="[0-9]*"' | grep -o '[0-9]*')

@@ -166,10 +166,9 @@ namespace PELDEBEX.Library.SearchIndex
             { RelationalOperator.StartsWith, "starts with" },
             { RelationalOperator.GreaterThan, "greater than" },
             { RelationalOperator.LessThan, "less than" },
-            { RelationalOperator.Is, "is" },
             { RelationalOperator.IsAtPosition, "is at position" },
             { RelationalOperator.Relation, "related to" },
-            { RelationalOperator.FullText, "full text" },
+            { RelationalOperator.Is, "is" },
         };
 
         /// <summary>

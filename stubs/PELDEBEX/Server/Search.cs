@@ -152,7 +152,7 @@ namespace PELDEBEX.Client.Access.Proxy
                     ? children.Any(c => Matches(record, c))
                     : children.All(c => Matches(record, c));
             }
-            if (condition.Operator == RelationalOperator.Is || condition.Operator == RelationalOperator.FullText || condition.Operator == RelationalOperator.Relation)
+            if (condition.Operator == RelationalOperator.Is || condition.Operator == RelationalOperator.Relation)
             {
                 Guid parent = condition.Field == "parent_roster_id" ? record.ParentRosterId : record.ParentId;
                 return parent != Guid.Empty && parent == condition.ValueId;

@@ -69,6 +69,10 @@ namespace PELDEBEX.ServerCluster.Search
         Or
     }
 
+    /// <summary>
+    /// Operators of a leaf condition. A relation leaf (the record's parent field is ValueId) is
+    /// created as FullText by the condition editor and checked as Is by the dialog: one operator.
+    /// </summary>
     public enum RelationalOperator
     {
         Like,
@@ -78,10 +82,10 @@ namespace PELDEBEX.ServerCluster.Search
         StartsWith,
         GreaterThan,
         LessThan,
-        Is,
         IsAtPosition,
         Relation,
-        FullText
+        FullText,
+        Is = FullText
     }
 
     public enum DateRange
