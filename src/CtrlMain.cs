@@ -243,10 +243,10 @@ namespace PELDEBEX.Client.Search.Main
            }
 
            IList<IEntityItem> items = new List<IEntityItem>();
-           // A Contact result type maps to EntityType.Company, and every other type maps to
+           // A Company result type maps to EntityType.Company, and every other type maps to
            // EntityType.Contact. The same rule is used by each action that loads entity items from
            // the grid.
-           EntityType entityType = ((TypeHelper)((ListBoxItem)lboxObjectType.SelectedItem).Value).Type == ResultType.Contact
+           EntityType entityType = ((TypeHelper)((ListBoxItem)lboxObjectType.SelectedItem).Value).Type == ResultType.Company
                                    ? EntityType.Company
                                    : EntityType.Contact;
 
@@ -284,7 +284,7 @@ namespace PELDEBEX.Client.Search.Main
            }
 
            IList<IEntityItem> items = new List<IEntityItem>();
-           EntityType entityType = ((TypeHelper)((ListBoxItem)lboxObjectType.SelectedItem).Value).Type == ResultType.Contact
+           EntityType entityType = ((TypeHelper)((ListBoxItem)lboxObjectType.SelectedItem).Value).Type == ResultType.Company
                                    ? EntityType.Company
                                    : EntityType.Contact;
 
@@ -362,7 +362,7 @@ namespace PELDEBEX.Client.Search.Main
            {
                e.Cancel = true;
            }
-           EntityType entityType = resultType == ResultType.Contact ? EntityType.Company : EntityType.Contact;
+           EntityType entityType = resultType == ResultType.Company ? EntityType.Company : EntityType.Contact;
            int[] selRows = gridViewRelated.GetSelectedRows();
            // Uses the singular entity name when at most one row is selected.
            btnCopy.Caption = LanguageService.GetString(LanguageIndex.MSG_062_03442,
@@ -390,7 +390,7 @@ namespace PELDEBEX.Client.Search.Main
        private void Copy()
        {
            ResultType resultType = ((TypeHelper)((ListBoxItem)lboxObjectType.SelectedItem).Value).Type;
-           EntityType entityType = resultType == ResultType.Contact ? EntityType.Company : EntityType.Contact;
+           EntityType entityType = resultType == ResultType.Company ? EntityType.Company : EntityType.Contact;
            List<IEntityItem> objectList = new List<IEntityItem>();
 
            foreach (int i in gridViewRelated.GetSelectedRows())
@@ -426,7 +426,7 @@ namespace PELDEBEX.Client.Search.Main
 
            List<PostAddress> addressList = new List<PostAddress>();
            List<IEntityItem> entityItemList = new List<IEntityItem>();
-           EntityType entityType = ((TypeHelper)((ListBoxItem)lboxObjectType.SelectedItem).Value).Type == ResultType.Contact
+           EntityType entityType = ((TypeHelper)((ListBoxItem)lboxObjectType.SelectedItem).Value).Type == ResultType.Company
                                    ? EntityType.Company
                                    : EntityType.Contact;
            foreach (int i in gridViewRelated.GetSelectedRows())
@@ -1183,7 +1183,7 @@ namespace PELDEBEX.Client.Search.Main
                    if (itemId != Guid.Empty)
                    {
                        EntityType entityType = ((TypeHelper)((ListBoxItem) lboxObjectType.SelectedItem).Value).Type ==
-                                               ResultType.Contact
+                                               ResultType.Company
                                                ? EntityType.Company
                                                : EntityType.Contact;
                        return CommonDB.GetEntityItem(new Entity(entityType, itemId))?.PostAddress?.ToString();
@@ -1967,7 +1967,7 @@ namespace PELDEBEX.Client.Search.Main
            {
                // Takes every row in the view, not only the selected ones, using the same type
                // mapping as the other actions.
-               EntityType entityType = ((TypeHelper)((ListBoxItem)lboxObjectType.SelectedItem).Value).Type == ResultType.Contact
+               EntityType entityType = ((TypeHelper)((ListBoxItem)lboxObjectType.SelectedItem).Value).Type == ResultType.Company
                                        ? EntityType.Company
                                        : EntityType.Contact;
                IList<IEntityItem> items = new List<IEntityItem>();

@@ -114,5 +114,73 @@ namespace Search.Tests
                 "BusinessPanel <- Action.SelectItems SelectItemsArgs(EntityType=Contact, ItemType=Undefined, Items=[Contact:" + ivy + "], Item=null)"
             }, HostLog.Entries);
         }
+    
+        [Fact]
+        public void Copy_ByMenuOrButton_PutsTheSelectedContactsOrCompaniesOnTheClipboard()
+        {
+            Search("oak");
+            Show("Contacts");
+            DevExpress.XtraBars.PopupMenu menu = HostSession.Field<DevExpress.XtraBars.PopupMenu>(_session.SearchManager, "popupMenu1");
+            menu.ShowPopup(_session.Form.Location);
+            ToolStripItem copy = HostSession.Field<ContextMenuStrip>(menu, "m_menu").Items[0];
+            Assert.Equal("Copy contact", copy.Text);
+            copy.PerformClick();
+            EntityDragItem copied = (EntityDragItem)Clipboard.GetDataObject().GetData(typeof(EntityDragItem));
+            Assert.Equal(PELDEBEX.Client.Framework.Business.EntityType.Contact, copied.EntityType);
+            Assert.Equal(new[] { "Ivy Stone" }, copied.Items.Select(i => i.Name));
+
+            Show("Companies");
+            Button("btnCopyClient").PerformClick();
+            copied = (EntityDragItem)Clipboard.GetDataObject().GetData(typeof(EntityDragItem));
+            Assert.Equal(PELDEBEX.Client.Framework.Business.EntityType.Company, copied.EntityType);
+            Assert.Equal(new[] { "Oak Mills" }, copied.Items.Select(i => i.Name));
+        }
+
+        [Fact]
+        public void BulkEmail_SendsTheItemsToTheTasker_AndTheLicensedButtonsStayHidden()
+        {
+            Search("oak");
+            Show("Companies");
+            Guid oak = (Guid)_grid.GetFocusedDataRow()[PELDEBEX.ServerCluster.Module.CV.ID];
+
+            Assert.True(Button("btnTasker").Visible && Button("btnCopyClient").Visible);
+            Assert.False(Button("btnAddRoster").Visible || Button("btnExcute").Visible || Button("btnSmsBulk").Visible || Button("btnMapAddress").Visible);
+            Button("btnTasker").PerformClick();
+
+            Assert.Equal("SetTasker <- Action.Tasker MultiEntityArgs(Items=[Company:" + oak + "])", HostLog.Entries.Single());
+        }
+
+        [Fact]
+        public void Locate_FindsARelatedItemUnderItsOwner_AndAUserUnderItsContact()
+        {
+            Guid ivy = PELDEBEX.Client.Access.Proxy.ServerProvider.Server.All(PELDEBEX.ServerCluster.Search.ResultType.Contact).Single(r => r.Text("name") == "Ivy Stone").Id;
+            Search("oak");
+            Show("Notes");
+            Guid note = (Guid)_grid.GetFocusedDataRow()[PELDEBEX.ServerCluster.Module.CV.ID];
+            Button("btnSelectRecord").PerformClick();
+            Assert.Equal("BusinessPanel <- Action.SelectItems SelectItemsArgs(EntityType=Contact, ItemType=Note, Items=[Contact:" + ivy + "], Item=Note:" + note + ")", HostLog.Entries.Last());
+
+            Search("tess");
+            Show("Users");
+            Guid user = (Guid)_grid.GetFocusedDataRow()[PELDEBEX.ServerCluster.Module.CV.ID];
+            Assert.False(Button("btnReviewItem").Visible);
+            Button("btnSelectRecord").PerformClick();
+            Assert.Equal("EmployeePanel <- Action.SelectUser ItemGuidDoubleArgs(First=" + ivy + ", Second=" + user + ")", HostLog.Entries.Last());
+        }
+
+        [Fact]
+        public void EmailResults_LoadTheFocusedEmailIntoThePreviewWithTheSearchTerms()
+        {
+            Search("order");
+            Show("Emails");
+            PELDEBEX.Client.Framework.Email.Preview.EmailPreview preview = HostSession.Field<PELDEBEX.Client.Framework.Email.Preview.EmailPreview>(_session.SearchManager, "m_ctrlEmailPreview");
+            Assert.True(HostSession.Pump(() => preview.Subject != null));
+            Assert.Equal(new[] { "Oak order", "ivy@oak.example", "order" }, new[] { preview.Subject, preview.From, preview.Terms });
+            Assert.Contains("oak boards", preview.Body);
+
+            _grid.ClearSelection();
+            _grid.SelectRow(1);
+            Assert.True(HostSession.Pump(() => preview.Subject == "Pine order"));
+        }
     }
 }

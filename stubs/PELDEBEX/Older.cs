@@ -40,6 +40,7 @@ namespace PELDEBEX.ServerCluster.Opportunity
 
 namespace PELDEBEX.ServerCluster.Company
 {
+    [Serializable]
     public class CompanyItem : EntityItem
     {
         public CompanyItem()
@@ -51,6 +52,7 @@ namespace PELDEBEX.ServerCluster.Company
 
 namespace PELDEBEX.ServerCluster.Entity
 {
+    [Serializable]
     public class ProjectItem : EntityItem
     {
         public ProjectItem()

@@ -78,6 +78,7 @@ namespace PELDEBEX.Client.Framework.Business
     }
 
     /// <summary>A reference to an entity: its type and id.</summary>
+    [Serializable]
     public class EntityBase
     {
         public EntityType EntityType { get; set; }
@@ -95,6 +96,7 @@ namespace PELDEBEX.Client.Framework.Business
     }
 
     /// <summary>A contact, company, project or other entity as the client caches it.</summary>
+    [Serializable]
     public class EntityItem : IEntityItem, IOwnerEntity
     {
         public EntityType EntityType { get; set; }
@@ -127,6 +129,7 @@ namespace PELDEBEX.Client.Framework.Business
         }
     }
 
+    [Serializable]
     public class ContactItem : EntityItem
     {
         public ContactItem()
@@ -136,6 +139,7 @@ namespace PELDEBEX.Client.Framework.Business
     }
 
     /// <summary>A category in the category tree.</summary>
+    [Serializable]
     public class CategoryItem : ItemTreeNode, IEntityItem
     {
         public EntityType EntityType => EntityType.Category;
@@ -163,6 +167,7 @@ namespace PELDEBEX.Client.Framework.Business
 
 namespace PELDEBEX.ServerCluster.Object
 {
+    [Serializable]
     public class Entity : EntityBase
     {
         public Entity()
@@ -191,6 +196,7 @@ namespace PELDEBEX.ServerCluster.Object
         }
     }
 
+    [Serializable]
     public class PostAddress
     {
         public string Street { get; set; }
@@ -229,6 +235,7 @@ namespace PELDEBEX.ServerCluster.Property
         System
     }
 
+    [Serializable]
     public class ItemTreeNode : ICloneable
     {
         public Guid Id { get; set; }
