@@ -90,13 +90,20 @@ namespace PELDEBEX.Library.SearchIndex
             get { return s_types.Keys.Aggregate(ResultType.None, (mask, type) => mask | type); }
         }
 
-        /// <summary>The fields of a type; of a mask type such as Entity, those its types share.</summary>
+        /// <summary>The types a condition set of this type searches: Entity stands for the entity types.</summary>
+        public static ResultType Expand(ResultType type)
+        {
+            return type == ResultType.Entity ? ResultType.Contact | ResultType.Company | ResultType.Project | ResultType.Supplier : type;
+        }
+
+        /// <summary>The fields of a type; of Entity or a mask, those its types share.</summary>
         public static IList<SchemaField> Fields(ResultType type)
         {
             if (s_types.TryGetValue(type, out SchemaField[] fields))
             {
                 return fields;
             }
+            type = Expand(type);
             List<SchemaField[]> members = s_types.Where(t => t.Key != ResultType.None && (type & t.Key) == t.Key).Select(t => t.Value).ToList();
             if (members.Count == 0)
             {

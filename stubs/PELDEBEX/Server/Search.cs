@@ -136,7 +136,7 @@ namespace PELDEBEX.Client.Access.Proxy
         /// <summary>A record matches when a condition set of its type matches it.</summary>
         private static bool MatchesAny(Record record, IList<Condition> conditionSets)
         {
-            return conditionSets.Any(set => (set.Type & record.Type) == record.Type && Matches(record, set));
+            return conditionSets.Any(set => (SearchSchema.Expand(set.Type) & record.Type) == record.Type && Matches(record, set));
         }
 
         private static bool Matches(Record record, Condition condition)

@@ -10,7 +10,7 @@ namespace PELDEBEX.ServerCluster.Search
     /// <summary>
     /// Result types as distinct bits, so a set of types can be masked (not marked [Flags], so that
     /// each single type prints by its own name). The types the schema knows come first; names only
-    /// older screens use follow. Entity and Item are masks.
+    /// older screens use follow.
     /// </summary>
     public enum ResultType : long
     {
@@ -58,9 +58,10 @@ namespace PELDEBEX.ServerCluster.Search
         Projects = 1L << 38,
         Categories = 1L << 39,
         Tasks = 1L << 40,
-        Entity = Contact | Company | Project | Supplier,
+        /// <summary>Entities: a condition set of this type searches contacts, companies, projects and suppliers.</summary>
+        Entity = 1L << 41,
         ENTITY = Entity,
-        Item = Appointment | Note | Email | Document | Task | Phone | Scan | Employee | Opportunity | Roster | Quote | Invoice | Waybill | Ticket | SMS,
+        Item = 1L << 42,
     }
 
     public enum BinaryOperator
