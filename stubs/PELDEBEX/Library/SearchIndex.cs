@@ -87,7 +87,7 @@ namespace PELDEBEX.Library.SearchIndex
         /// <summary>All known types as one flag mask.</summary>
         public static ResultType AllTypes
         {
-            get { return s_types.Keys.Aggregate(ResultType.None, (mask, type) => mask | type); }
+            get { return s_types.Keys.Aggregate((ResultType)0, (mask, type) => mask | type); }
         }
 
         /// <summary>The types a condition set of this type searches: Entity stands for the entity types.</summary>

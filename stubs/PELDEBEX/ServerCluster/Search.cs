@@ -10,13 +10,10 @@ namespace PELDEBEX.ServerCluster.Search
     /// <summary>
     /// Result types as distinct bits, so a set of types can be masked (not marked [Flags], so that
     /// each single type prints by its own name). The types the schema knows come first; names only
-    /// older screens use follow.
+    /// older screens use follow. A condition starts with None as its type and value type.
     /// </summary>
     public enum ResultType : long
     {
-        None = 0,
-        Null = None,
-        Invalid = None,
         Contact = 1L << 0,
         Company = 1L << 1,
         Project = 1L << 2,
@@ -62,6 +59,10 @@ namespace PELDEBEX.ServerCluster.Search
         Entity = 1L << 41,
         ENTITY = Entity,
         Item = 1L << 42,
+        /// <summary>No type: a bit of its own (not 0), so that lists of all types begin with a real one.</summary>
+        None = 1L << 62,
+        Null = None,
+        Invalid = None,
     }
 
     public enum BinaryOperator
@@ -131,6 +132,8 @@ namespace PELDEBEX.ServerCluster.Search
 
         public Condition()
         {
+            Type = ResultType.None;
+            ValueType = ResultType.None;
             GroupConditions = new List<Condition>();
         }
 
