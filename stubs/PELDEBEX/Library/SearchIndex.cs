@@ -314,13 +314,25 @@ namespace PELDEBEX.Library.SearchIndex
         /// <summary>The names of the operators that suit the field's type.</summary>
         public static IEnumerable<string> GetFieldOperators(ResultType type, string field, IValueEditor editor)
         {
-            Type valueType = GetTypeFromFieldType(GetFieldType(type, field));
+            FieldType fieldType = GetFieldType(type, field);
+            return Operators(GetTypeFromFieldType(fieldType), IsEnumField(fieldType));
+        }
+
+        /// <summary>The names of the operators that suit values of this CLR type.</summary>
+        public static IEnumerable<string> GetFieldOperators(Type valueType)
+        {
+            return Operators(valueType, false);
+        }
+
+        /// <summary>Text: like, contains, equals, starts with; dates and numbers: equals, greater, less; else equals.</summary>
+        private static IEnumerable<string> Operators(Type valueType, bool coded)
+        {
             RelationalOperator[] operators;
             if (valueType == typeof(string))
             {
                 operators = new[] { RelationalOperator.Like, RelationalOperator.Contains, RelationalOperator.Equals, RelationalOperator.StartsWith };
             }
-            else if (valueType == typeof(DateTime) || valueType == typeof(decimal) || valueType == typeof(long) || (valueType == typeof(int) && !IsEnumField(GetFieldType(type, field))))
+            else if (!coded && (valueType == typeof(DateTime) || valueType == typeof(decimal) || valueType == typeof(long) || valueType == typeof(int)))
             {
                 operators = new[] { RelationalOperator.Equals, RelationalOperator.GreaterThan, RelationalOperator.LessThan };
             }
@@ -329,16 +341,6 @@ namespace PELDEBEX.Library.SearchIndex
                 operators = new[] { RelationalOperator.Equals };
             }
             return operators.Select(GetRelationalOperatorName);
-        }
-
-        /// <summary>The names of the operators that suit values of this CLR type.</summary>
-        public static IEnumerable<string> GetFieldOperators(Type valueType)
-        {
-            if (valueType == typeof(string))
-            {
-                return GetFieldOperators(ResultType.Contact, "name", null);
-            }
-            return GetFieldOperators(ResultType.Opportunity, "amount", null);
         }
 
         /// <summary>An editor for the field's values: text, number, date, check, or a list of names.</summary>

@@ -295,15 +295,19 @@ namespace PELDEBEX.Client.Access.Proxy
     {
         private static string FilePath => Path.Combine(Client.Config.SearchConfig.SettingsFolder, "saved-searches.json");
 
+        private static List<SavedSearch> ReadAll()
+        {
+            return File.Exists(FilePath) ? JsonUtils.FromJson<List<SavedSearch>>(File.ReadAllText(FilePath)) : new List<SavedSearch>();
+        }
+
         public IList<SavedSearch> List(Guid userId)
         {
-            List<SavedSearch> all = File.Exists(FilePath) ? JsonUtils.FromJson<List<SavedSearch>>(File.ReadAllText(FilePath)) : new List<SavedSearch>();
-            return all.Where(s => s.CreatedBy == userId).ToList();
+            return ReadAll().Where(s => s.CreatedBy == userId).ToList();
         }
 
         public void Save(SavedSearch savedSearch)
         {
-            List<SavedSearch> all = File.Exists(FilePath) ? JsonUtils.FromJson<List<SavedSearch>>(File.ReadAllText(FilePath)) : new List<SavedSearch>();
+            List<SavedSearch> all = ReadAll();
             if (savedSearch.Id == Guid.Empty)
             {
                 savedSearch.Id = Guid.NewGuid();
