@@ -1247,18 +1247,18 @@ namespace PELDEBEX.Client.Search.Main
                                                ? m_SearchResult.PageNumber + 5
                                                : m_TotalPages - 1;
                }
-               // The shared search options are switched to this type and page only for this
+               // The request's own options are switched to this type and page only for this
                // request. They are reset after Run so a later new search starts from page 0 with
-               // the previous type. The request was built from SearchConfig.SearchOptions in the
-               // simple and advanced paths, so it may share this object.
-               ResultType oldType = SearchConfig.SearchOptions.Type;
+               // the previous type. In the simple and advanced paths they are
+               // SearchConfig.SearchOptions; a saved search carries its own.
+               ResultType oldType = m_SearchRequest.SearchOptions.Type;
                try
                {
                    // Set before Run so SearchReturn merges the reply into the current response
                    // instead of replacing it.
                    m_TempSearchResponse = true;
-                   SearchConfig.SearchOptions.Type = m_SearchResult.Type;
-                   SearchConfig.SearchOptions.PageNumber = m_SearchResult.PageNumber;
+                   m_SearchRequest.SearchOptions.Type = m_SearchResult.Type;
+                   m_SearchRequest.SearchOptions.PageNumber = m_SearchResult.PageNumber;
                    m_Search.Run(m_SearchRequest, true, true, Global.Global.FrmMain);
                }
                catch (Exception exp)
@@ -1270,8 +1270,8 @@ namespace PELDEBEX.Client.Search.Main
                    PELDEBEXMessageBox.Show(sMessage, sCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
                }
-               SearchConfig.SearchOptions.PageNumber = 0;
-               SearchConfig.SearchOptions.Type = oldType;
+               m_SearchRequest.SearchOptions.PageNumber = 0;
+               m_SearchRequest.SearchOptions.Type = oldType;
            }
            #endregion Search
 
@@ -1965,15 +1965,12 @@ namespace PELDEBEX.Client.Search.Main
         /// <returns></returns>
         private IEntityItem[] GetSelectedResults()
            {
-               // Takes every row in the view, not only the selected ones, using the same type
-               // mapping as the other actions.
+               // Takes the selected rows, using the same type mapping as the other actions.
                EntityType entityType = ((TypeHelper)((ListBoxItem)lboxObjectType.SelectedItem).Value).Type == ResultType.Company
                                        ? EntityType.Company
                                        : EntityType.Contact;
                IList<IEntityItem> items = new List<IEntityItem>();
-               // The row handles 0 to RowCount - 1 are visible row positions in the current grid
-               // order.
-               for (int i = 0; i < gridViewRelated.RowCount; i++)
+               foreach (int i in gridViewRelated.GetSelectedRows())
                {
                    Guid itemId = (Guid)((DataRowView)gridViewRelated.GetRow(i)).Row[CV.ID];
                    if (itemId != Guid.Empty)

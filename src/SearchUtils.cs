@@ -12,8 +12,8 @@ namespace PELDEBEX.Client.Search.Main {
                 throw new ArgumentNullException("conditions");
             }
 
-            // Only the clones are pruned; the caller's list is left as passed. Top-level entries
-            // are never removed, only their nested children.
+            // Only the clones are pruned; the caller's list is left as passed. A top-level entry
+            // that is empty once its children are pruned is left out.
             var filteredConditions = conditions.Select(e => e.Clone()).ToList();
 
             // Two passes, because a kept group can become empty only after its own children are
@@ -42,7 +42,7 @@ namespace PELDEBEX.Client.Search.Main {
                     }
                 }
             }
-            return filteredConditions;
+            return filteredConditions.Where(e => !IsEmptyCondition(e)).ToList();
         }
 
         /// <summary>

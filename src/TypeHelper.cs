@@ -12,16 +12,16 @@ namespace PELDEBEX.Client.Search.Main {
         }
 
         /// <summary>
-        /// Returning the label makes list and combo controls show the label instead of the type
-        /// name.
-        /// </summary>
-        /// <summary>
         /// The TypeHelper a list item carries as its value.
         /// </summary>
         public static TypeHelper Convert(object value) {
             return (TypeHelper)value;
         }
 
+        /// <summary>
+        /// Returning the label makes list and combo controls show the label instead of the type
+        /// name.
+        /// </summary>
         public override string ToString() {
             return TypeString;
         }

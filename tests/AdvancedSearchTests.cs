@@ -78,6 +78,21 @@ namespace Search.Tests
         }
 
         [Fact]
+        public void ABlankExtraConditionSet_AddsNothingToTheSearch()
+        {
+            HostSession.WhenShown<FrmSearchAdvanced>(dialog =>
+            {
+                dialog.Conditions = Set(ResultType.Contact, Leaf(ResultType.Contact, "name", RelationalOperator.Like, "walker 0*"));
+                HostSession.Field<SimpleButton>(HostSession.Field<CtrlSearchAdvanced>(dialog, "m_ctrlAdvancedSearch"), "btnAddCondition").PerformClick();
+                HostSession.Call(dialog, "_OnSearch_Click", dialog, EventArgs.Empty);
+            });
+            _session.Form.AdvancedSearch();
+
+            Assert.True(HostSession.Pump(() => _types.Items.Count > 0));
+            Assert.Equal(new[] { "Contacts (10)" }, TypeList());
+        }
+
+        [Fact]
         public void Search_RefusesIncompleteConditions_AndKeepsTheDialogOpen()
         {
             bool stayedOpen = false;
@@ -163,6 +178,31 @@ namespace Search.Tests
             _types.SelectedIndex = 0;
             GridView grid = HostSession.Field<GridView>(_session.SearchManager, "gridViewRelated");
             Assert.Equal(222, grid.Columns["name"].Width);
+        }
+
+        [Fact]
+        public void ASavedSearchsResults_PageLikeAnyOthers()
+        {
+            ServerProvider.Server.SavedSearchDB.Save(new SavedSearch
+            {
+                Name = "Walkers",
+                Conditions = Set(ResultType.Contact, Leaf(ResultType.Contact, "name", RelationalOperator.Like, "walker*")),
+                Options = SearchConfig.SearchOptions.ToSearchOption(),
+                Layout = SearchConfig.FieldWidths.ToSearchLayout(),
+                CreatedBy = Global.LoginUserId
+            });
+            _session.Form.LoadSavedSearches();
+            _session.Form.RunSavedSearch();
+            Assert.True(HostSession.Pump(() => _types.Items.Count > 0));
+            _types.SelectedIndex = 0;
+            GridView grid = HostSession.Field<GridView>(_session.SearchManager, "gridViewRelated");
+            CtrlPageNavigator navigator = HostSession.Field<CtrlPageNavigator>(_session.SearchManager, "ctrlPageNavigator");
+            Assert.Equal("1 / 2", navigator.TextCaption);
+
+            HostSession.Field<SimpleButton>(navigator, "m_nextButton").PerformClick();
+            Assert.True(HostSession.Pump(() => grid.RowCount == 5));
+            Assert.Equal("2 / 2", navigator.TextCaption);
+            Assert.Equal("Walker 30", grid.GetDataRow(0)["name"]);
         }
     }
 }

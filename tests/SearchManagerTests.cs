@@ -137,17 +137,19 @@ namespace Search.Tests
         }
 
         [Fact]
-        public void BulkEmail_SendsTheItemsToTheTasker_AndTheLicensedButtonsStayHidden()
+        public void BulkEmail_SendsTheSelectedItemsAloneToTheTasker_AndTheLicensedButtonsStayHidden()
         {
-            Search("oak");
-            Show("Companies");
-            Guid oak = (Guid)_grid.GetFocusedDataRow()[PELDEBEX.ServerCluster.Module.CV.ID];
+            Search("pinewood");
+            Show("Contacts");
+            _grid.ClearSelection();
+            _grid.SelectRow(3);
+            Guid walker = (Guid)_grid.GetDataRow(3)[PELDEBEX.ServerCluster.Module.CV.ID];
 
             Assert.True(Button("btnTasker").Visible && Button("btnCopyClient").Visible);
             Assert.False(Button("btnAddRoster").Visible || Button("btnExcute").Visible || Button("btnSmsBulk").Visible || Button("btnMapAddress").Visible);
             Button("btnTasker").PerformClick();
 
-            Assert.Equal("SetTasker <- Action.Tasker MultiEntityArgs(Items=[Company:" + oak + "])", HostLog.Entries.Single());
+            Assert.Equal("SetTasker <- Action.Tasker MultiEntityArgs(Items=[Contact:" + walker + "])", HostLog.Entries.Single());
         }
 
         [Fact]

@@ -40,7 +40,7 @@ namespace PELDEBEX.Host
             LoadSavedSearches();
         }
 
-        public void Dock(IModule module)
+        public void DockModule(IModule module)
         {
             Control control = (Control)module;
             control.Dock = DockStyle.Fill;

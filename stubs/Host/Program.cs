@@ -47,7 +47,7 @@ namespace PELDEBEX.Host
             modules.Register(typeof(CtrlMain));
             modules.Register(typeof(CtrlSearchAdvanced));
             modules.Register(typeof(CtrlSearchOptions));
-            form.Dock(modules[MainForm.SearchManager].CreateModule(form, true));
+            form.DockModule(modules[MainForm.SearchManager].CreateModule(form, true));
             Client.Language.LanguageService.SetLanguage("en");
             return form;
         }
