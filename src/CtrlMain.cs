@@ -439,9 +439,10 @@ namespace PELDEBEX.Client.Search.Main
                    if (itemId != Guid.Empty)
                    {
                        IEntityItem entityItem = CommonDB.GetEntityItem(new Entity(entityType, itemId));
-                       // Only entities with a non-empty formatted address are mapped. Each address
-                       // is cloned with its own entity, so the two lists stay index-aligned.
-                       if (!string.IsNullOrEmpty(entityItem.PostAddress?.ToString()))
+                       // Only entities that load and have a non-empty formatted address are mapped.
+                       // Each address is cloned with its own entity, so the two lists stay
+                       // index-aligned.
+                       if (!string.IsNullOrEmpty(entityItem?.PostAddress?.ToString()))
                        {
                            addressList.Add(entityItem.PostAddress.Clone());
                            entityItemList.Add(entityItem.Clone());
@@ -609,10 +610,14 @@ namespace PELDEBEX.Client.Search.Main
            /// <summary>
            /// Runs when the search worker finishes, which may be off the UI thread, so the response
            /// is marshalled with BeginInvoke before any control is touched. The delegate is created
-           /// once and reused for later searches.
+           /// once and reused for later searches. A failed or cancelled search binds nothing.
            /// </summary>
            private void SearchDone(object sender, bool ifSucessful, SearchResponse ret)
            {
+               if (!ifSucessful)
+               {
+                   return;
+               }
                if (m_RelatedReturnDelegate == null)
                {
                    m_RelatedReturnDelegate = SearchReturn;
@@ -910,7 +915,7 @@ namespace PELDEBEX.Client.Search.Main
                    }
                    else if (fieldType == FieldType.Integer)
                    {
-                       col.DisplayFormat.FormatType = FormatType.DateTime;
+                       col.DisplayFormat.FormatType = FormatType.Numeric;
                        col.DisplayFormat.FormatString = "#";
                    }
                    else if (fieldType == FieldType.DateTime)

@@ -100,7 +100,11 @@ namespace PELDEBEX.Client.Search.Main
             points.Clear();
             controls.Clear();
 
+            // The old editors and labels are disposed once they are taken off the panel.
+            Control[] oldControls = scrollableControl.Controls.Cast<Control>().ToArray();
             scrollableControl.Controls.Clear();
+            foreach (Control oldControl in oldControls)
+                oldControl.Dispose();
 
             RecursiveCorrectFirstInChainCondition();
 
@@ -811,6 +815,7 @@ namespace PELDEBEX.Client.Search.Main
             Condition cond = (Condition)c.Tag;
             IValueEditor texto = IndexLib.GetFieldValueEditor(type, field);
             scrollableControl.Controls.Remove((Control)c);
+            ((Control)c).Dispose();
             texto.Name = StringEnum.txtBoxCriterioValor;
             texto.Tag = cond;
             texto.Location = location;

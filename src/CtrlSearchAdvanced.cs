@@ -50,6 +50,8 @@ namespace PELDEBEX.Client.Search.Main
 		private void InitControl()
 		{
 			UpdateLanguage();
+			// No condition set exists yet; the button is enabled once a page is selected.
+			btnRemoveCondition.Enabled = false;
 		}
 
 		private void InitEvent()
@@ -110,8 +112,11 @@ namespace PELDEBEX.Client.Search.Main
 		private void CreateConditions()
 		{
 			// Rebuilds every tab from _conditions. Tab captions are numbered from the running page
-			// count, so set 1 comes first.
+			// count, so set 1 comes first. The old pages are disposed with their queries.
+			var oldPages = new List<XtraTabPage>( xTabAdvanced.TabPages );
 			xTabAdvanced.TabPages.Clear();
+			foreach( var oldPage in oldPages )
+				oldPage.Dispose();
 
 			foreach( var c in _conditions ) {
 				var pageAdvancdd = new XtraTabPage();
@@ -165,9 +170,8 @@ namespace PELDEBEX.Client.Search.Main
 		{
 			this.SuspendLayout();
 
-			// Assumes a page is selected and its first control is a CtrlQuery. With no tabs,
-			// SelectedTabPage is null and this throws; the remove button is only disabled after
-			// the selection changes.
+			// Assumes a page is selected and its first control is a CtrlQuery. The button is
+			// enabled only while a page is selected.
 			var ctrlQuery = (CtrlQuery)xTabAdvanced.SelectedTabPage.Controls[0];
 			var c = ctrlQuery.Condition;
 
@@ -178,8 +182,9 @@ namespace PELDEBEX.Client.Search.Main
 
 			_conditions.Remove( c );
 			// Detaches the handler so the removed query no longer raises this control's
-			// ValueChanged.
+			// ValueChanged, and disposes the removed page with the query.
 			ctrlQuery.ValueChanged -= OnCtrlQueryValueChanged;
+			ctrlQuery.Parent.Dispose();
 
 			this.ResumeLayout();
 

@@ -228,7 +228,7 @@ namespace PELDEBEX.Client.Search.Main
                 var fieldNameCaptions = new List<FieldNameCaption>();
                 foreach (var column in columns)
                 {
-                    var fieldNameCaption = new FieldNameCaption(_resultType, column);
+                    var fieldNameCaption = new FieldNameCaption(m, column);
                     fieldNameCaptions.Add(fieldNameCaption);
                 }
 
@@ -574,7 +574,7 @@ namespace PELDEBEX.Client.Search.Main
             }
             else
             {
-                var pageSize = TranslateId.ALL_RECORDS;
+                var pageSize = LanguageService.GetString(TranslateId.ALL_RECORDS);
                 lblPageSize.Text = pageSize;
                 // Reporting mode offers larger page sizes than the normal list.
                 comboPageSize.Properties.Items.AddRange(new object[] { 100, 300, 1000, 3000, 10000, 30000 });

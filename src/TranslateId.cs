@@ -1,8 +1,7 @@
 namespace PELDEBEX.Client.Search.Main
 {
     /// <summary>
-    /// Language keys of the search options control. Each key is its English text, since
-    /// ALL_RECORDS is also shown as a label directly.
+    /// Language keys of the search options control. Each key is its English text.
     /// </summary>
     public static class TranslateId
     {

@@ -287,6 +287,8 @@ namespace PELDEBEX.Client.Search.Main
 
         private void m_searchWorker_WorkerCompleted(object sender, bool ifSuccessful, SearchResponse ret)
         {
+            // A failed or cancelled search has no response to bind; WorkerException has told the user.
+            if (!ifSuccessful) return;
             if (m_bindResult == null)
                 m_bindResult = BindResult;
 
@@ -305,6 +307,7 @@ namespace PELDEBEX.Client.Search.Main
             // Disable the control buttons
             m_cmdFind.Enabled = false;
             m_cmdView.Enabled = false;
+            m_cmdBulkEmail.Enabled = false;
 
             // The old response is dropped so that a page response cannot be merged into a previous
             // search.
@@ -932,12 +935,14 @@ namespace PELDEBEX.Client.Search.Main
             // Call the viewer
             if (File.Exists(faxLong.TempLoc))
             {
-                var process = new Process
+                using (var process = new Process
                                   {
                                       StartInfo = new ProcessStartInfo {FileName = faxLong.TempLoc}
-                                  };
-                process.StartInfo.UseShellExecute = true;
-                process.Start();
+                                  })
+                {
+                    process.StartInfo.UseShellExecute = true;
+                    process.Start();
+                }
             }
         }
 
@@ -948,12 +953,14 @@ namespace PELDEBEX.Client.Search.Main
             // Call the viewer
             if (File.Exists(filePath))
             {
-                Process process = new Process
+                using (Process process = new Process
                                       {
                                           StartInfo = new ProcessStartInfo {FileName = filePath}
-                                      };
-                process.StartInfo.UseShellExecute = true;
-                process.Start();
+                                      })
+                {
+                    process.StartInfo.UseShellExecute = true;
+                    process.Start();
+                }
             }
         }
 

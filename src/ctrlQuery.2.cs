@@ -144,7 +144,12 @@ namespace PELDEBEX.Client.Search.Main
 
             m_locations.Clear();
             m_controls.Clear();
+            // The old editors and labels are disposed once they are taken off the panel.
+            Control[] oldControls = new Control[m_pnlQuery.Controls.Count];
+            m_pnlQuery.Controls.CopyTo(oldControls, 0);
             m_pnlQuery.Controls.Clear();
+            foreach (Control oldControl in oldControls)
+                oldControl.Dispose();
 
             SortCondition();
             DrawType(m_chartStart);
@@ -160,8 +165,9 @@ namespace PELDEBEX.Client.Search.Main
 
         /// <summary>
         /// Builds the "Searching for" label and the result-type combo at the top of the chart.
-        /// Every ResultType except Tasks is offered, and each item is the lower-case type name, so
-        /// the selection handler converts the string back with Entity.GetTypeEnumLower.
+        /// Every ResultType except Tasks and Invalid is offered, and each item is the lower-case
+        /// type name, so the selection handler converts the string back with
+        /// Entity.GetTypeEnumLower.
         /// </summary>
         private void DrawType(Point location)
         {
@@ -184,7 +190,7 @@ namespace PELDEBEX.Client.Search.Main
 
             foreach (ResultType item in Enum.GetValues(typeof(ResultType)))
             {
-                if (item == ResultType.Tasks)
+                if (item == ResultType.Tasks || item == ResultType.Invalid)
                 {
                     continue;
                 }

@@ -461,7 +461,7 @@ namespace PELDEBEX.Client.Search.Main
 
                         foreach (string fieldName in fields)
                         {
-                            FieldNameCaption fieldCaption = new FieldNameCaption(m_selectedType, fieldName, null);
+                            FieldNameCaption fieldCaption = new FieldNameCaption(type, fieldName, null);
                             fieldCaptions.Add(fieldCaption);
                         }
 
@@ -723,10 +723,10 @@ namespace PELDEBEX.Client.Search.Main
 
         private void m_cboDateRange_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // The day-count spinner and its label are enabled only when the last entry of the date
-            // range list is chosen. This depends on the order in which InitControls adds the
-            // entries.
-            m_lblLastNumberOfDays.Enabled = m_spinEditLastNumberOfDays.Enabled = m_cboDateRange.SelectedIndex == m_cboDateRange.Properties.Items.Count - 1;
+            // The day-count spinner and its label are enabled only when the entry before the last
+            // (all dates) of the date range list is chosen. This depends on the order in which
+            // InitControls adds the entries.
+            m_lblLastNumberOfDays.Enabled = m_spinEditLastNumberOfDays.Enabled = m_cboDateRange.SelectedIndex == m_cboDateRange.Properties.Items.Count - 2;
 
             SearchOptions.DateRange = IndexLib.GetDateRange((string)m_cboDateRange.SelectedItem);
         }

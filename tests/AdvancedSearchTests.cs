@@ -78,6 +78,21 @@ namespace Search.Tests
         }
 
         [Fact]
+        public void RemoveConditionSet_IsOffUntilASetIsAdded()
+        {
+            CtrlSearchAdvanced advanced = (CtrlSearchAdvanced)PELDEBEX.Client.Framework.ModuleInfoCollection.InstanceOf()["Search.Modules.AdvancedSearch"].CreateModule();
+            _session.Form.Controls.Add(advanced);
+            advanced.BringToFront();
+            SimpleButton remove = HostSession.Field<SimpleButton>(advanced, "btnRemoveCondition");
+
+            remove.PerformClick();
+            Assert.False(remove.Enabled);
+            HostSession.Field<SimpleButton>(advanced, "btnAddCondition").PerformClick();
+            Assert.True(remove.Enabled);
+            advanced.Dispose();
+        }
+
+        [Fact]
         public void ABlankExtraConditionSet_AddsNothingToTheSearch()
         {
             HostSession.WhenShown<FrmSearchAdvanced>(dialog =>

@@ -74,6 +74,28 @@ namespace Search.Tests
         }
 
         [Fact]
+        public void OlderSearchManager_ANewSearchTurnsBulkEmailOff()
+        {
+            ctrlMain older = new ctrlMain { Dock = DockStyle.Fill };
+            _session.Form.Controls.Add(older);
+            older.BringToFront();
+            ImageListBoxControl types = HostSession.Field<ImageListBoxControl>(older, "m_lvwResultTypes");
+            SimpleButton bulkEmail = HostSession.Field<SimpleButton>(older, "m_cmdBulkEmail");
+
+            older.PerformAction("Search.Supportedkeys.Search", _session.Form, new SearchRequestArgs("oak"));
+            HostSession.Pump(() => types.Items.Count > 0);
+            types.SelectedIndex = 0;
+            Assert.True(bulkEmail.Enabled);
+
+            older.PerformAction("Search.Supportedkeys.Search", _session.Form, new SearchRequestArgs("pinewood"));
+            HostSession.Pump(() => types.Items.Count > 0);
+            Assert.False(bulkEmail.Enabled);
+            bulkEmail.PerformClick();
+            Assert.Empty(HostLog.Entries);
+            older.Dispose();
+        }
+
+        [Fact]
         public void Paging_MovesThroughThePagesOfOneType_AndKeepsTheOtherTypesCounts()
         {
             Search("pinewood");

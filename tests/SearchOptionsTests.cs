@@ -85,6 +85,23 @@ namespace Search.Tests
         }
 
         [Fact]
+        public void OlderSearchOptions_TheDayCountIsOnForTheDayCountRangeAndOffForAllDates()
+        {
+            ctrlSearchOptions older = new ctrlSearchOptions();
+            older.PerformAction("Search.Supportedkeys.SetSearchOptions", this, new SearchOptionsArgs(SearchConfig.SearchOptions, SearchConfig.FieldWidths, false));
+            _session.Form.Controls.Add(older);
+            older.BringToFront();
+            ComboBoxEdit ranges = HostSession.Field<ComboBoxEdit>(older, "m_cboDateRange");
+            SpinEdit days = HostSession.Field<SpinEdit>(older, "m_spinEditLastNumberOfDays");
+
+            ranges.SelectedItem = IndexLib.GetDateRange(DateRange.All);
+            Assert.False(days.Enabled);
+            ranges.SelectedItem = IndexLib.GetDateRange(DateRange.Second);
+            Assert.True(days.Enabled);
+            older.Dispose();
+        }
+
+        [Fact]
         public void LanguageChange_RelabelsTheScreens()
         {
             string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "lang");
