@@ -593,6 +593,8 @@ namespace PELDEBEX.Client.Search.Main
             {
                 cond.Field = value;
                 cond.Type = Type;
+                // The value lists are refilled with nothing chosen, so the old item goes too.
+                cond.ValueId = Guid.Empty;
             }
 
             PopulateValueTypes(value, controls[cond].ValueType);
@@ -611,6 +613,8 @@ namespace PELDEBEX.Client.Search.Main
             {
                 cond.ValueType = Entity.GetResultType(value);
                 cond.Type = Type;
+                // The item list is refilled with nothing chosen, so the old item goes too.
+                cond.ValueId = Guid.Empty;
             }
 
             PopulateValueIds(value, controls[cond].ValueId);

@@ -419,6 +419,8 @@ namespace PELDEBEX.Client.Search.Main
             }
 
             PopulateFields();
+            // The refilled list has a new selection, so the move and remove buttons follow it.
+            LbFieldsSelectedIndexChanged(lbFields, System.EventArgs.Empty);
         }
 
         private void SetFieldName()

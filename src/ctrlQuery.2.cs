@@ -857,6 +857,8 @@ namespace PELDEBEX.Client.Search.Main
             {
                 condition.Field = selected;
                 condition.Type = Type;
+                // The value lists are refilled with nothing chosen, so the old item goes too.
+                condition.ValueId = Guid.Empty;
             }
             
             PopulateValueTypes(selected, m_controls[condition].ValueType);
@@ -872,6 +874,8 @@ namespace PELDEBEX.Client.Search.Main
             {
                 condition.ValueType = Entity.GetTypeEnumLower(type);
                 condition.Type = Type;
+                // The item list is refilled with nothing chosen, so the old item goes too.
+                condition.ValueId = Guid.Empty;
             }
             PopulateValueIds(type, m_controls[condition].ValueId);
         }

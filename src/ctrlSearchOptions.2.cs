@@ -654,6 +654,8 @@ namespace PELDEBEX.Client.Search.Main
                 }
             }
 
+            // The refilled list has a new selection, so the move and remove buttons follow it.
+            m_lstSelectedFields_SelectedIndexChanged(m_lstSelectedFields, EventArgs.Empty);
             BindGrid();
         }
 

@@ -149,6 +149,9 @@ namespace Search.Tests
 
             row.ValueId.SelectedItem = row.ValueId.Properties.Items.Cast<object>().First(i => i.ToString() == "Walker 00");
             Assert.NotEqual(ivy, relation.ValueId);
+            row.ValueType.SelectedItem = "accounts";
+            Assert.Equal(Guid.Empty, relation.ValueId);
+            row.ValueType.SelectedItem = "contacts";
             relation.ValueId = ivy;
 
             HostSession.WhenShown<FrmSearchAdvanced>(dialog =>

@@ -35,6 +35,7 @@ namespace Search.Tests
                 CtrlSearchOptions options = (CtrlSearchOptions)ModuleInfoCollection.InstanceOf()["Search.Modules.SearchOptions"].Instances.Last();
                 ComboBoxEdit types = HostSession.Field<ComboBoxEdit>(options, "comboResultType");
                 types.SelectedItem = types.Properties.Items.Cast<object>().First(i => i.ToString() == "contacts");
+                HostSession.Field<SimpleButton>(options, "_btnMoveUp").PerformClick();
                 ListBoxControl available = HostSession.Field<ListBoxControl>(options, "lbAvailable");
                 available.SelectedItem = available.Items.Cast<FieldNameCaption>().Single(f => f.Field == "company");
                 HostSession.Field<SimpleButton>(options, "_btnAdd").PerformClick();
