@@ -640,6 +640,8 @@ namespace PELDEBEX.Client.Search.Main
                btnSmsBulk.Visible = false;
                btnAddRoster.Visible = false;
                btnExcute.Visible = false;
+               // Paging waits for a type of the new response to be chosen.
+               ctrlPageNavigator.Enabled = false;
                // Dropping the old response makes any later grid code that reads it fail visibly
                // instead of showing old data.
                m_SearchResponse = null;

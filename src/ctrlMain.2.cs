@@ -308,6 +308,7 @@ namespace PELDEBEX.Client.Search.Main
             m_cmdFind.Enabled = false;
             m_cmdView.Enabled = false;
             m_cmdBulkEmail.Enabled = false;
+            m_ctrlPageNavigator.Enabled = false;
 
             // The old response is dropped so that a page response cannot be merged into a previous
             // search.

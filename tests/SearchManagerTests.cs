@@ -74,22 +74,23 @@ namespace Search.Tests
         }
 
         [Fact]
-        public void OlderSearchManager_ANewSearchTurnsBulkEmailOff()
+        public void OlderSearchManager_ANewSearchTurnsBulkEmailAndPagingOff()
         {
             ctrlMain older = new ctrlMain { Dock = DockStyle.Fill };
             _session.Form.Controls.Add(older);
             older.BringToFront();
             ImageListBoxControl types = HostSession.Field<ImageListBoxControl>(older, "m_lvwResultTypes");
             SimpleButton bulkEmail = HostSession.Field<SimpleButton>(older, "m_cmdBulkEmail");
+            CtrlPageNavigator navigator = HostSession.Field<CtrlPageNavigator>(older, "m_ctrlPageNavigator");
 
             older.PerformAction("Search.Supportedkeys.Search", _session.Form, new SearchRequestArgs("oak"));
             HostSession.Pump(() => types.Items.Count > 0);
             types.SelectedIndex = 0;
-            Assert.True(bulkEmail.Enabled);
+            Assert.True(bulkEmail.Enabled && navigator.Enabled);
 
             older.PerformAction("Search.Supportedkeys.Search", _session.Form, new SearchRequestArgs("pinewood"));
             HostSession.Pump(() => types.Items.Count > 0);
-            Assert.False(bulkEmail.Enabled);
+            Assert.False(bulkEmail.Enabled || navigator.Enabled);
             bulkEmail.PerformClick();
             Assert.Empty(HostLog.Entries);
             older.Dispose();
@@ -117,6 +118,12 @@ namespace Search.Tests
             HostSession.Field<SimpleButton>(navigator, "m_prevPageButton").PerformClick();
             Assert.True(HostSession.Pump(() => _grid.RowCount == 30));
             Assert.Equal("1 / 2", navigator.TextCaption);
+
+            // A new search's results are not paged with the old type's page.
+            Search("oak");
+            HostSession.Field<SimpleButton>(navigator, "m_nextButton").PerformClick();
+            Show("Contacts");
+            Assert.Equal(new[] { "Ivy Stone" }, Names());
         }
 
         [Fact]

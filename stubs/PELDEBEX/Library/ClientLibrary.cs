@@ -116,7 +116,9 @@ namespace PELDEBEX.Library.ClientLibrary
             {
                 return string.Empty;
             }
-            return DateTime.SpecifyKind(time, DateTimeKind.Utc).ToLocalTime().ToString("g", CultureInfo.CurrentCulture);
+            // A value already marked local (such as a Local-mode column's) is shown as it is.
+            DateTime local = time.Kind == DateTimeKind.Local ? time : DateTime.SpecifyKind(time, DateTimeKind.Utc).ToLocalTime();
+            return local.ToString("g", CultureInfo.CurrentCulture);
         }
     }
 
