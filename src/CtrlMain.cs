@@ -19,7 +19,6 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using Microsoft.Extensions.Logging;
-using SearchWorkers;
 using PELDEBEX.Client.Access.Cache.Shared;
 using PELDEBEX.Client.Config;
 using PELDEBEX.Client.Framework;
@@ -92,7 +91,7 @@ namespace PELDEBEX.Client.Search.Main
 
         private int m_TotalPages;
 
-        private bool m_TempSearchResponse;
+        private bool m_IsPageNavigation;
 
         //other
         private IModule m_ctrlEmailPreview;
@@ -177,7 +176,7 @@ namespace PELDEBEX.Client.Search.Main
             m_dt = new DataTable();
             gridControlRelated.DataSource = m_dt;
             ctrlPageNavigator.Enabled = false;
-            LoadMapView();
+            ShowEmailPreviewPanel();
             ResumeLayout();
         }
 
@@ -194,7 +193,7 @@ namespace PELDEBEX.Client.Search.Main
            btnAddRoster.Click += btnAddRoster_Click;
            btnExcute.Click += BtnExcute_Click;
            lboxObjectType.SelectedIndexChanged += lboxObjectType_SelectedIndexChanged;
-           gridViewRelated.FocusedRowChanged += gridViewRelated_FocusedRowChanged_1;
+           gridViewRelated.FocusedRowChanged += gridViewRelated_FocusedRowChanged;
            gridViewRelated.SelectionChanged += gridViewRelated_SelectionChanged;
            gridViewRelated.DoubleClick += gridViewRelated_DoubleClick;
            ctrlPageNavigator.ButtonClick += CtrlPageNavigator_ButtonClick;
@@ -264,9 +263,8 @@ namespace PELDEBEX.Client.Search.Main
                    }
                }
            }
-           IEntityItem[] entityItemArr = items.ToArray();
            List<Entity> entities = new List<Entity>();
-           foreach (IEntityItem item in entityItemArr)
+           foreach (IEntityItem item in items)
            {
                // System items are passed by their system id, and the others as a clone of their
                // entity.
@@ -472,7 +470,7 @@ namespace PELDEBEX.Client.Search.Main
 
        #region Search
 
-           private EventArgs Search(string sender, object daraObject, EventArgs e)
+           private EventArgs Search(string key, object sender, EventArgs e)
            {
                SearchRequestArgs searchArgs = (SearchRequestArgs) e;
 
@@ -480,7 +478,7 @@ namespace PELDEBEX.Client.Search.Main
                {
                    // Cleared so the reply is treated as a fresh search and not as a page of the
                    // previous one.
-                   m_TempSearchResponse = false;
+                   m_IsPageNavigation = false;
 
                    // Clears the old results and hides the action buttons before the request
                    // starts. Stale rows therefore cannot be acted on while the new search runs.
@@ -515,7 +513,7 @@ namespace PELDEBEX.Client.Search.Main
                return null;
            }
 
-           private EventArgs AdvancedSearch(string sender, object daraObject, EventArgs e)
+           private EventArgs AdvancedSearch(string key, object sender, EventArgs e)
            {
                using (FrmSearchAdvanced dlg = new FrmSearchAdvanced())
                {
@@ -531,7 +529,7 @@ namespace PELDEBEX.Client.Search.Main
                        Actions.PerformAction(ActionType.ShowNavBarItem, ActionId.Show, this,
                            new ShowNavBarItemArgs(NavBarItemType.Search));
 
-                       m_TempSearchResponse = false;
+                       m_IsPageNavigation = false;
 
                        EnableDisableControls();
 
@@ -563,7 +561,7 @@ namespace PELDEBEX.Client.Search.Main
 
            }
 
-           private EventArgs ActionSearch(string sender, object daraObject, EventArgs e)
+           private EventArgs ActionSearch(string key, object sender, EventArgs e)
            {
                SearchEventArgs searchArgs = (SearchEventArgs)e;
 
@@ -572,7 +570,7 @@ namespace PELDEBEX.Client.Search.Main
                    Actions.PerformAction(ActionType.ShowNavBarItem, ActionId.Show, this,
                        new ShowNavBarItemArgs(NavBarItemType.Search));
 
-                   m_TempSearchResponse = false;
+                   m_IsPageNavigation = false;
 
                    EnableDisableControls();
 
@@ -581,13 +579,9 @@ namespace PELDEBEX.Client.Search.Main
                                            AdvancedSearch =
                                                new AdvancedSearch
                                                    {
-                                                       Conditions =
-                                                           searchArgs.
-                                                               Conditions
+                                                       Conditions = searchArgs.Conditions
                                                    },
-                                           SearchOptions =
-                                               searchArgs.
-                                               Options
+                                           SearchOptions = searchArgs.Options
                                        };
                    // The caller supplies both the options and the widths, so a saved search keeps
                    // its own field list and layout.
@@ -612,9 +606,9 @@ namespace PELDEBEX.Client.Search.Main
            /// is marshalled with BeginInvoke before any control is touched. The delegate is created
            /// once and reused for later searches. A failed or cancelled search binds nothing.
            /// </summary>
-           private void SearchDone(object sender, bool ifSucessful, SearchResponse ret)
+           private void SearchDone(object sender, bool ifSuccessful, SearchResponse ret)
            {
-               if (!ifSucessful)
+               if (!ifSuccessful)
                {
                    return;
                }
@@ -627,7 +621,8 @@ namespace PELDEBEX.Client.Search.Main
 
            private void EnableDisableControls()
            {
-               // Also hides the email preview. LoadMapView shows it again only for email results.
+               // Also hides the email preview. ShowEmailPreviewPanel shows it again only for email
+               // results.
                panelResult.Visible = false;
                lboxObjectType.Items.Clear();
                m_dt.Rows.Clear();
@@ -657,9 +652,9 @@ namespace PELDEBEX.Client.Search.Main
                // the current record type. That type's entry is merged into the existing response
                // so the counts and other types in the list box are kept. The grid is then rebuilt
                // by calling the selection handler directly.
-               if (m_TempSearchResponse)
+               if (m_IsPageNavigation)
                {
-                   m_TempSearchResponse = false;
+                   m_IsPageNavigation = false;
 
                    ResultType key = m_SearchResult.Type;
                    SearchResult value = ret.SearchResults[key];
@@ -760,7 +755,7 @@ namespace PELDEBEX.Client.Search.Main
                BuildResultTable();
                BuildResultColumns();
 
-               LoadMapView();
+               ShowEmailPreviewPanel();
                // Selecting the first row fires the selection and focus handlers, which set up the
                // buttons and the email preview.
                gridViewRelated.SelectRow(0);
@@ -819,10 +814,7 @@ namespace PELDEBEX.Client.Search.Main
                    // keep the default type icon.
                    if (m_SearchResult.Type == ResultType.Opportunity)
                    {
-                       ResultField field = result.
-                           Fields.
-                           SingleOrDefault(f => f.Name == CV.
-                               StageId);
+                       ResultField field = result.Fields.SingleOrDefault(f => f.Name == CV.StageId);
 
                        if (field != null)
                        {
@@ -840,10 +832,7 @@ namespace PELDEBEX.Client.Search.Main
                    }
                    else if (m_SearchResult.Type == ResultType.Invoice)
                    {
-                       ResultField field = result.
-                           Fields.
-                           SingleOrDefault(f => f.Name == CV.
-                               Type);
+                       ResultField field = result.Fields.SingleOrDefault(f => f.Name == CV.Type);
 
                        if (field != null)
                        {
@@ -1134,7 +1123,7 @@ namespace PELDEBEX.Client.Search.Main
                }
            }
 
-           private void gridViewRelated_FocusedRowChanged_1(object sender, FocusedRowChangedEventArgs e)
+           private void gridViewRelated_FocusedRowChanged(object sender, FocusedRowChangedEventArgs e)
            {
                if (!(lboxObjectType.SelectedItem is ListBoxItem node))
                {
@@ -1157,7 +1146,7 @@ namespace PELDEBEX.Client.Search.Main
                    btnMapAddress.Enabled = ExistItemAddress();
                }
                // Loads the email preview for the newly focused row.
-               LoadGridView2();
+               LoadFocusedEmail();
            }
 
            /// <summary>
@@ -1168,7 +1157,7 @@ namespace PELDEBEX.Client.Search.Main
            {
                foreach (int i in gridViewRelated.GetSelectedRows())
                {
-                    if (!string.IsNullOrWhiteSpace(GetFormatedItemAdresses(i)))
+                    if (!string.IsNullOrWhiteSpace(GetFormattedItemAddress(i)))
                     {
                         //if there are address to be displayed in selected row.
                         return true;
@@ -1182,7 +1171,7 @@ namespace PELDEBEX.Client.Search.Main
            /// Returns null for an invalid handle or an empty id, using the same entity type mapping
            /// as the actions.
            /// </summary>
-           private string GetFormatedItemAdresses(int i)
+           private string GetFormattedItemAddress(int i)
            {
                if (i != int.MinValue)
                {
@@ -1263,7 +1252,7 @@ namespace PELDEBEX.Client.Search.Main
                {
                    // Set before Run so SearchReturn merges the reply into the current response
                    // instead of replacing it.
-                   m_TempSearchResponse = true;
+                   m_IsPageNavigation = true;
                    m_SearchRequest.SearchOptions.Type = m_SearchResult.Type;
                    m_SearchRequest.SearchOptions.PageNumber = m_SearchResult.PageNumber;
                    m_Search.Run(m_SearchRequest, true, true, Global.Global.FrmMain);
@@ -1488,9 +1477,9 @@ namespace PELDEBEX.Client.Search.Main
            private void OpenTask(Guid id)
            {                
                // Opens the task through the task manager's primary module and then shows it.
-               IModule frmComplTask = ModuleInfoCollection.InstanceOf()[ModuleId.TaskManager].PrimaryModule;
-               frmComplTask.PerformAction(ActionId.Open, this, new IdEventArgs(id));
-               frmComplTask.ShowUI(false, null, true);
+               IModule taskManager = ModuleInfoCollection.InstanceOf()[ModuleId.TaskManager].PrimaryModule;
+               taskManager.PerformAction(ActionId.Open, this, new IdEventArgs(id));
+               taskManager.ShowUI(false, null, true);
            }
 
            /// <summary>
@@ -1590,7 +1579,7 @@ namespace PELDEBEX.Client.Search.Main
                                             ResultType.Ticket | ResultType.SMS;
 
                ResultType collectionType =
-                   ((TypeHelper)((ListBoxItem)(ImageListBoxItem)lboxObjectType.SelectedItem).Value).Type;
+                   ((TypeHelper)((ListBoxItem)lboxObjectType.SelectedItem).Value).Type;
                Guid id = (Guid)drRow[CV.ID];
 
                if ((collectionType & entityTypes) != 0)
@@ -1736,7 +1725,7 @@ namespace PELDEBEX.Client.Search.Main
            #endregion Left
 
            #region Related results grid
-           private void LoadMapView()
+           private void ShowEmailPreviewPanel()
            {
                // The preview panel exists only for email results and is created once, then reused.
                if (m_SearchResult != null && m_SearchResult.Type == ResultType.Email)
@@ -1765,7 +1754,7 @@ namespace PELDEBEX.Client.Search.Main
            /// <summary>
            /// Downloads the focused email for preview. Other types do nothing.
            /// </summary>
-           private void LoadGridView2()
+           private void LoadFocusedEmail()
            {
                if (m_SearchResult.Type != ResultType.Email)
                {
@@ -1799,7 +1788,7 @@ namespace PELDEBEX.Client.Search.Main
                }
                catch (Exception exp)
                {
-                   _log.LogError(exp, "LoadGridView2");
+                   _log.LogError(exp, "LoadFocusedEmail");
                    PELDEBEXMessageBox.Show(LanguageService.GetString(LanguageIndex.MSG_063_03449,
                        LanguageService.GetString(LanguageIndex.MSG_062_03450).ToLower()),
                        LanguageService.GetString(LanguageIndex.MSG_063_03366), MessageBoxButtons.OK, MessageBoxIcon.Warning);
