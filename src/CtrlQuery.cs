@@ -16,7 +16,6 @@ using PELDEBEX.ServerCluster.Email;
 using System.Drawing;
 using PELDEBEX.Utils.Common;
 using PELDEBEX.ServerCluster.Module;
-using PELDEBEX.Library.ControlLibrary;
 using PELDEBEX.Client.Global;
 using PELDEBEX.Client.Framework.Business;
 
@@ -30,7 +29,7 @@ namespace PELDEBEX.Client.Search.Main
         private static readonly Size ComboMedium = new Size(120, 20);
         private static readonly Size ComboNormal = new Size(120, 20);
         private static readonly Size ComboLarge = new Size(150, 20);
-        private static readonly int Padding = 16;
+        private static readonly int Spacing = 16;
         private static readonly Size ComboWidth = new Size(120, 20);
         private static readonly Size TextWidth = new Size(150, 20);
         private static readonly Size SmallWidth = new Size(60, 20);
@@ -221,7 +220,7 @@ namespace PELDEBEX.Client.Search.Main
             scrollableControl.Controls.Add(combo1);
             cntrl.Field = combo1;
 
-            ComboBoxEdit combo2 = new ComboBoxEdit { Name = StringEnum.cmbOperador, Tag = cond, Size = ComboNormal, Location = new Point(combo1.Right + Padding, point.Y) };
+            ComboBoxEdit combo2 = new ComboBoxEdit { Name = StringEnum.cmbOperador, Tag = cond, Size = ComboNormal, Location = new Point(combo1.Right + Spacing, point.Y) };
             combo2.Properties.Appearance.TextOptions.HAlignment = HorzAlignment.Center;
             combo2.Properties.TextEditStyle = TextEditStyles.DisableTextEditor;
             combo2.SelectedIndexChanged += Operador_SelectedIndexChanged;
@@ -229,7 +228,7 @@ namespace PELDEBEX.Client.Search.Main
             scrollableControl.Controls.Add(combo2);
             cntrl.Operator = combo2;
 
-            TextEditCustom text = new TextEditCustom { Name = StringEnum.txtBoxCriterioValor, Tag = cond, Size = TextWidth, Location = new Point(combo2.Right + Padding, point.Y) };
+            TextEditCustom text = new TextEditCustom { Name = StringEnum.txtBoxCriterioValor, Tag = cond, Size = TextWidth, Location = new Point(combo2.Right + Spacing, point.Y) };
             text.EditValueChanged += CriterioValor_EditValueChanged;
             text.Enabled = false;
             scrollableControl.Controls.Add(text);
@@ -241,7 +240,7 @@ namespace PELDEBEX.Client.Search.Main
             link.Text = LanguageService.GetString(StringEnum.lnkBorrarCriterio);
             Size size = Graphics.MeasureString(link.Text, link.Font).ToSize();
             link.Size = size;
-            link.Location = new Point(text.Right + Padding, point.Y + 1);
+            link.Location = new Point(text.Right + Spacing, point.Y + 1);
             link.OpenLink += LinkBorrarCriterio_OpenLink;
             scrollableControl.Controls.Add(link);
 
@@ -260,7 +259,7 @@ namespace PELDEBEX.Client.Search.Main
             scrollableControl.Controls.Add(comboField);
             cntrl.Field = comboField;
 
-            ComboBoxEdit comboValueType = new ComboBoxEdit { Name = StringEnum.cmbOperador, Tag = cond, Size = ComboNormal, Location = new Point(comboField.Right + Padding, point.Y) };
+            ComboBoxEdit comboValueType = new ComboBoxEdit { Name = StringEnum.cmbOperador, Tag = cond, Size = ComboNormal, Location = new Point(comboField.Right + Spacing, point.Y) };
             comboValueType.Properties.Appearance.TextOptions.HAlignment = HorzAlignment.Center;
             comboValueType.Properties.TextEditStyle = TextEditStyles.DisableTextEditor;
             comboValueType.SelectedValueChanged += ValueType_SelectedValueChanged;
@@ -268,7 +267,7 @@ namespace PELDEBEX.Client.Search.Main
             scrollableControl.Controls.Add(comboValueType);
             cntrl.ValueType = comboValueType;
 
-            ComboBoxEdit comboValueId = new ComboBoxEdit { Name = StringEnum.cmbCriterioValor, Tag = cond, Size = ComboLarge, Location = new Point(comboValueType.Right + Padding, point.Y) };
+            ComboBoxEdit comboValueId = new ComboBoxEdit { Name = StringEnum.cmbCriterioValor, Tag = cond, Size = ComboLarge, Location = new Point(comboValueType.Right + Spacing, point.Y) };
             comboValueId.Properties.Appearance.TextOptions.HAlignment = HorzAlignment.Center;
             comboValueId.Properties.TextEditStyle = TextEditStyles.DisableTextEditor;
             comboValueId.SelectedIndex = -1;
@@ -283,7 +282,7 @@ namespace PELDEBEX.Client.Search.Main
             link.Text = LanguageService.GetString(StringEnum.lnkBorrarCriterio);
             Size size = Graphics.MeasureString(link.Text, link.Font).ToSize();
             link.Size = size;
-            link.Location = new Point(comboValueId.Right + Padding, point.Y + 1);
+            link.Location = new Point(comboValueId.Right + Spacing, point.Y + 1);
             link.OpenLink += LinkBorrarCriterio_OpenLink;
             scrollableControl.Controls.Add(link);
 
@@ -326,7 +325,7 @@ namespace PELDEBEX.Client.Search.Main
             link.Text = LanguageService.GetString(StringEnum.lnkCriterioAcompOperador);
             Size size = Graphics.MeasureString(link.Text, link.Font).ToSize();
             link.Size = size;
-            link.Location = new Point(label2.Left + sizeLabel2.Width + Padding, point.Y + 1);
+            link.Location = new Point(label2.Left + sizeLabel2.Width + Spacing, point.Y + 1);
             link.Click += LinkAddCondition_Click;
             scrollableControl.Controls.Add(link);
 
@@ -337,7 +336,7 @@ namespace PELDEBEX.Client.Search.Main
             Size size2 = Graphics.MeasureString(link2.Text, link2.Font).ToSize();
             size2.Width += 10;
             link2.Size = size2;
-            link2.Location = new Point(link.Right + 16, point.Y + 1);
+            link2.Location = new Point(link.Right + Spacing, point.Y + 1);
             link2.Click += LinkAddConditionSimple_Click;
             scrollableControl.Controls.Add(link2);
 
@@ -348,7 +347,7 @@ namespace PELDEBEX.Client.Search.Main
             Size size3 = Graphics.MeasureString(link3.Text, link3.Font).ToSize();
             size3.Width += 10;
             link3.Size = size3;
-            link3.Location = new Point(link2.Right + 16, point.Y + 1);
+            link3.Location = new Point(link2.Right + Spacing, point.Y + 1);
             link3.Click += LinkAddGroupCondition_Click;
             scrollableControl.Controls.Add(link3);
 
@@ -692,7 +691,7 @@ namespace PELDEBEX.Client.Search.Main
 
             if (cond.IsGroupCondition == false)
             {
-                controls[cond].Value.Enabled = combo.SelectedIndex == -1 ? false : true;
+                controls[cond].Value.Enabled = combo.SelectedIndex != -1;
             }
 
             if (ready)
@@ -804,7 +803,7 @@ namespace PELDEBEX.Client.Search.Main
                 fields.Add(StringEnum.ClientId);
             foreach (string value in fields)
             {
-                string c = LanguageService.GetString(String.Format(StringEnum.fld.ToString() + StringEnum.Underscore + StringEnum.HavePrefix + "{0}_{1}", type, value));
+                string c = LanguageService.GetString(String.Format(StringEnum.fld + StringEnum.Underscore + StringEnum.HavePrefix + "{0}_{1}", type, value));
                 FieldNameCaption pair = new FieldNameCaption(type, value, c);
                 if(pair.Caption != null)
                     combo.Properties.Items.Add(pair);
