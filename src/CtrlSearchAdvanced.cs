@@ -96,7 +96,7 @@ namespace PELDEBEX.Client.Search.Main
 			return new AdvancedSearchConditionArgs( _conditions.FilterEmptyCondition() );
 		}
 
-		private EventArgs SetAdvancedSearchCondition( string actino, object sender, EventArgs args )
+		private EventArgs SetAdvancedSearchCondition( string action, object sender, EventArgs args )
 		{
 			// The direct cast throws InvalidCastException if the action is raised with any other
 			// EventArgs type.
@@ -119,18 +119,18 @@ namespace PELDEBEX.Client.Search.Main
 				oldPage.Dispose();
 
 			foreach( var c in _conditions ) {
-				var pageAdvancdd = new XtraTabPage();
-				pageAdvancdd.Text = LanguageService.GetString( SearchStrings.SEARCH_SET_CONDITION, xTabAdvanced.TabPages.Count + 1 );
+				var page = new XtraTabPage();
+				page.Text = LanguageService.GetString( SearchStrings.SEARCH_SET_CONDITION, xTabAdvanced.TabPages.Count + 1 );
 
 				var ctrlQuery = new CtrlQuery() {
 					Condition = c,
 					Dock = DockStyle.Fill
 				};
 				ctrlQuery.ValueChanged += OnCtrlQueryValueChanged;
-				pageAdvancdd.Controls.Add( ctrlQuery );
-				xTabAdvanced.TabPages.Add( pageAdvancdd );
+				page.Controls.Add( ctrlQuery );
+				xTabAdvanced.TabPages.Add( page );
 				// Each new page is selected in turn, so the last condition set ends up selected.
-				xTabAdvanced.SelectedTabPage = pageAdvancdd;
+				xTabAdvanced.SelectedTabPage = page;
 			}
 		}
 
@@ -144,9 +144,9 @@ namespace PELDEBEX.Client.Search.Main
 		{
 			this.SuspendLayout();
 
-			var pageAdvancdd = new XtraTabPage();
+			var page = new XtraTabPage();
 			// The same caption is also written to this control's Text.
-			pageAdvancdd.Text = this.Text = LanguageService.GetString( SearchStrings.SEARCH_SET_CONDITION, xTabAdvanced.TabPages.Count + 1 );
+			page.Text = this.Text = LanguageService.GetString( SearchStrings.SEARCH_SET_CONDITION, xTabAdvanced.TabPages.Count + 1 );
 
 			var ctrlQuery = new CtrlQuery();
 			var c = CreateDefaultCondition();
@@ -155,9 +155,9 @@ namespace PELDEBEX.Client.Search.Main
 			_conditions.Add( c );
 			ctrlQuery.Condition = c;
 			ctrlQuery.Dock = DockStyle.Fill;
-			pageAdvancdd.Controls.Add( ctrlQuery );
-			xTabAdvanced.TabPages.Add( pageAdvancdd );
-			xTabAdvanced.SelectedTabPage = pageAdvancdd;
+			page.Controls.Add( ctrlQuery );
+			xTabAdvanced.TabPages.Add( page );
+			xTabAdvanced.SelectedTabPage = page;
 			ctrlQuery.ValueChanged += OnCtrlQueryValueChanged;
 
 			this.ResumeLayout();
