@@ -46,7 +46,7 @@ namespace PELDEBEX.Client.Search.Main
         private ResultType _resultType;
         private readonly DataTable _resultTable;
 
-        private bool _inch;
+        private bool _isLoaded;
 
         #endregion
 
@@ -58,7 +58,7 @@ namespace PELDEBEX.Client.Search.Main
         private LabelControl lblResultType;
         private ComboBoxEdit comboResultType;
         private LabelControl lblPreview;
-        private GridControl _gridView;
+        private GridControl _gridControl;
         private GridView gvRecords;
         private LabelControl lblColumns;
         private ListBoxControl lbAvailable;
@@ -145,8 +145,7 @@ namespace PELDEBEX.Client.Search.Main
             // Saved grid layouts leave out data settings; only the column layout is stored.
             gvRecords.OptionsLayout.StoreDataSettings = false;
 
-            var rt = Enum.GetValues(typeof(ResultType));
-            foreach (ResultType m in rt)
+            foreach (ResultType m in Enum.GetValues(typeof(ResultType)))
             {
                 // PICKUPNUMBER is never offered as a choice here.
                 if (m == ResultType.PICKUPNUMBER) continue;
@@ -172,7 +171,7 @@ namespace PELDEBEX.Client.Search.Main
             });
 
 
-            _gridView.DataSource = _resultTable;
+            _gridControl.DataSource = _resultTable;
 
             UpdatePositionControls();
 
@@ -360,7 +359,7 @@ namespace PELDEBEX.Client.Search.Main
             // client_id is appended only for ENTITY results and only when the global setting is
             // on.
             if (resultType == ResultType.ENTITY && Global.Global.SearchShowClientIdField)
-                list.Add("client_id");
+                list.Add(StringEnum.ClientId);
 
             return list.ToArray();
         }
@@ -477,7 +476,7 @@ namespace PELDEBEX.Client.Search.Main
             foreach (GridColumn col in gvRecords.Columns)
                 FieldWidths[_resultType][col.FieldName] = col.Width;
 
-            if (_inch)
+            if (_isLoaded)
                 ValueChanged?.Invoke(this, System.EventArgs.Empty);
         }
 
@@ -513,7 +512,7 @@ namespace PELDEBEX.Client.Search.Main
             SetFieldName();
 
             PopulateFields();
-            if (_inch)
+            if (_isLoaded)
                 ValueChanged?.Invoke(this, System.EventArgs.Empty);
         }
 
@@ -529,7 +528,7 @@ namespace PELDEBEX.Client.Search.Main
             SetFieldName();
 
             PopulateFields();
-            if (_inch)
+            if (_isLoaded)
                 ValueChanged?.Invoke(this, System.EventArgs.Empty);
         }
 
@@ -546,7 +545,7 @@ namespace PELDEBEX.Client.Search.Main
             SetFieldName();
 
             PopulateFields();
-            if (_inch)
+            if (_isLoaded)
                 ValueChanged?.Invoke(this, System.EventArgs.Empty);
         }
 
@@ -561,7 +560,7 @@ namespace PELDEBEX.Client.Search.Main
             SetFieldName();
 
             PopulateFields();
-            if (_inch)
+            if (_isLoaded)
                 ValueChanged?.Invoke(this, System.EventArgs.Empty);
         }
 
@@ -569,7 +568,7 @@ namespace PELDEBEX.Client.Search.Main
         {
             // Keeps ValueChanged quiet while the saved options are pushed into the editors. Each
             // assignment below fires its change handler, which still updates SearchOptions.
-            _inch = false;
+            _isLoaded = false;
             if (!IsReporting)
             {
                 comboPageSize.Properties.Items.AddRange(new object[] { 30, 100, 300, 1000, 3000 });
@@ -589,7 +588,7 @@ namespace PELDEBEX.Client.Search.Main
             comboPageSize.EditValue = SearchOptions.PageSize;
             // From here on, user edits raise ValueChanged. Load is the only place this flag is set
             // true.
-            _inch = true;
+            _isLoaded = true;
         }
 
         private void ComboDateRangeSelectedIndexChanged(object sender, System.EventArgs e)
@@ -599,7 +598,7 @@ namespace PELDEBEX.Client.Search.Main
             lblDays.Enabled = spinDays.Enabled = comboDateRange.SelectedIndex == comboDateRange.Properties.Items.Count - 1;
             SearchOptions.DateRange = IndexLib.GetDateRange((string)comboDateRange.SelectedItem);
 
-            if (_inch)
+            if (_isLoaded)
                 ValueChanged?.Invoke(this, System.EventArgs.Empty);
         }
 
@@ -607,7 +606,7 @@ namespace PELDEBEX.Client.Search.Main
         {
             SearchOptions.LastNumberOfDays = (int)spinDays.Value;
 
-            if (_inch)
+            if (_isLoaded)
                 ValueChanged?.Invoke(this, System.EventArgs.Empty);
         }
 
@@ -616,7 +615,7 @@ namespace PELDEBEX.Client.Search.Main
             // The page-size items are boxed ints, so EditValue unboxes directly.
             SearchOptions.PageSize = (int)comboPageSize.EditValue;
 
-            if (_inch)
+            if (_isLoaded)
                 ValueChanged?.Invoke(this, System.EventArgs.Empty);
         }
 
@@ -642,7 +641,7 @@ namespace PELDEBEX.Client.Search.Main
             lblResultType = new LabelControl();
             comboResultType = new ComboBoxEdit();
             lblPreview = new LabelControl();
-            _gridView = new GridControl();
+            _gridControl = new GridControl();
             gvRecords = new GridView();
             groupBox2 = new GroupControl();
             lblDateRange = new LabelControl();
@@ -660,7 +659,7 @@ namespace PELDEBEX.Client.Search.Main
             panelLeft.SuspendLayout();
             panelMove.SuspendLayout();
             ((ISupportInitialize)comboResultType.Properties).BeginInit();
-            ((ISupportInitialize)_gridView).BeginInit();
+            ((ISupportInitialize)_gridControl).BeginInit();
             ((ISupportInitialize)gvRecords).BeginInit();
             ((ISupportInitialize)groupBox2).BeginInit();
             groupBox2.SuspendLayout();
@@ -684,7 +683,7 @@ namespace PELDEBEX.Client.Search.Main
             gbSearchOptions.Controls.Add(tableLayoutFields);
             gbSearchOptions.Controls.Add(lblResultType);
             gbSearchOptions.Controls.Add(lblPreview);
-            gbSearchOptions.Controls.Add(_gridView);
+            gbSearchOptions.Controls.Add(_gridControl);
             gbSearchOptions.Location = new System.Drawing.Point(0, 0);
             gbSearchOptions.MinimumSize = new System.Drawing.Size(0, 300);
             gbSearchOptions.Name = "gbSearchOptions";
@@ -831,20 +830,20 @@ namespace PELDEBEX.Client.Search.Main
             lblPreview.TabIndex = 10;
             lblPreview.Text = "Column preview:";
             // 
-            // _gridView
+            // _gridControl
             // 
-            _gridView.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-            _gridView.Location = new System.Drawing.Point(19, 366);
-            _gridView.MainView = gvRecords;
-            _gridView.Name = "_gridView";
-            _gridView.Size = new System.Drawing.Size(492, 53);
-            _gridView.TabIndex = 11;
-            _gridView.ViewCollection.AddRange(new DevExpress.XtraGrid.Views.Base.BaseView[] { gvRecords });
+            _gridControl.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+            _gridControl.Location = new System.Drawing.Point(19, 366);
+            _gridControl.MainView = gvRecords;
+            _gridControl.Name = "_gridControl";
+            _gridControl.Size = new System.Drawing.Size(492, 53);
+            _gridControl.TabIndex = 11;
+            _gridControl.ViewCollection.AddRange(new DevExpress.XtraGrid.Views.Base.BaseView[] { gvRecords });
             // 
             // gvRecords
             // 
             gvRecords.FocusRectStyle = DevExpress.XtraGrid.Views.Grid.DrawFocusRectStyle.RowFocus;
-            gvRecords.GridControl = _gridView;
+            gvRecords.GridControl = _gridControl;
             gvRecords.Name = "gvRecords";
             gvRecords.OptionsBehavior.AllowAddRows = DefaultBoolean.False;
             gvRecords.OptionsBehavior.AllowDeleteRows = DefaultBoolean.False;
@@ -953,7 +952,7 @@ namespace PELDEBEX.Client.Search.Main
             panelLeft.ResumeLayout(false);
             panelMove.ResumeLayout(false);
             ((ISupportInitialize)comboResultType.Properties).EndInit();
-            ((ISupportInitialize)_gridView).EndInit();
+            ((ISupportInitialize)_gridControl).EndInit();
             ((ISupportInitialize)gvRecords).EndInit();
             ((ISupportInitialize)groupBox2).EndInit();
             groupBox2.ResumeLayout(false);
