@@ -36,8 +36,8 @@ namespace PELDEBEX.Client.Search.Main
         /// </summary>
         public IList<Condition> Conditions
         {
-            get => ((AdvancedSearchConditionArgs)m_ctrlAdvancedSearch.PerformAction("GetConditions", this, null)).Conditions;
-            set => m_ctrlAdvancedSearch.PerformAction("SetConditions", this, new AdvancedSearchConditionArgs(value));
+            get => ((AdvancedSearchConditionArgs)m_ctrlAdvancedSearch.PerformAction(SearchActions.GetAdvancedSearchCondition, this, null)).Conditions;
+            set => m_ctrlAdvancedSearch.PerformAction(SearchActions.SetAdvancedSearchCondition, this, new AdvancedSearchConditionArgs(value));
         }
 
         private CtrlSearchAdvanced m_ctrlAdvancedSearch;

@@ -36,7 +36,7 @@ namespace PELDEBEX.Client.Search.Main
 			// options and field widths from SearchConfig passed to it.
 			m_modSearchOptions = ModuleInfoCollection.InstanceOf()["Search.Modules.SearchOptions"].CreateModule();
             m_modSearchOptions.ShowUI(false, m_panelControl);
-			m_modSearchOptions.PerformAction("Search.Supportedkeys.SetSearchOptions", this, new SearchOptionsArgs(Client.Config.SearchConfig.SearchOptions, Client.Config.SearchConfig.FieldWidths, false));
+			m_modSearchOptions.PerformAction(ActionID.ACTION_SEARCH_OPTIONS_SET, this, new SearchOptionsArgs(Client.Config.SearchConfig.SearchOptions, Client.Config.SearchConfig.FieldWidths, false));
 		}
 
 		private void InitEvents()
