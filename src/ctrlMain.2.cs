@@ -77,7 +77,7 @@ namespace PELDEBEX.Client.Search.Main
         private delegate void ExceptionDelegate(string message);
         private CompleteDelegate m_completeDlg;
         private ExceptionDelegate m_exceptionDlg;
-        private DataRow m_focusedArgs = null;
+        private DataRow m_focusedRow = null;
 
         private DownloadWorker m_previewWorker = null;
 
@@ -465,9 +465,8 @@ namespace PELDEBEX.Client.Search.Main
             m_gridView.Columns.Add(GetIconColumn());
 
             // Add other columns
-            foreach (string strName in m_searchRequest.SearchOptions.FieldNames[m_searchResult.Type])
+            foreach (string strFieldName in m_searchRequest.SearchOptions.FieldNames[m_searchResult.Type])
             {
-                string strFieldName = strName;
                 string strCaption = IndexLib.GetFieldCaption(m_searchResult.Type, strFieldName);
                 // Fields with no caption are skipped in the grid but still kept as data columns.
                 if (strCaption == null) continue;
@@ -575,9 +574,8 @@ namespace PELDEBEX.Client.Search.Main
                 SearchConfig.FieldWidths.ContainsKey(m_searchResult.Type))
             {
                 var dictWidth = SearchConfig.FieldWidths[m_searchResult.Type];
-                foreach (string strName in m_searchRequest.SearchOptions.FieldNames[m_searchResult.Type])
+                foreach (string strFieldName in m_searchRequest.SearchOptions.FieldNames[m_searchResult.Type])
                 {
-                    string strFieldName = strName;
                     GridColumn column = m_gridView.Columns[strFieldName];
                     if (column != null)
                         column.Width = dictWidth[strFieldName];
@@ -1126,9 +1124,9 @@ namespace PELDEBEX.Client.Search.Main
             if (m_searchResult.Type != ResultType.Email)
                 return;
 
-            m_focusedArgs = m_gridView.GetFocusedDataRow();
+            m_focusedRow = m_gridView.GetFocusedDataRow();
 
-            if (m_focusedArgs == null)
+            if (m_focusedRow == null)
             {
                 // With no focused row, a running download is cancelled and the preview is reset,
                 // so it never shows an email for a row that is no longer focused.
@@ -1149,7 +1147,7 @@ namespace PELDEBEX.Client.Search.Main
 
                 try
                 {
-                    m_previewWorker.BeginRun((Guid)m_focusedArgs["Id"], false, false, null);
+                    m_previewWorker.BeginRun((Guid)m_focusedRow["Id"], false, false, null);
                 }
                 catch (Exception exc)
                 {

@@ -748,17 +748,15 @@ namespace PELDEBEX.Client.Search.Main
                     List<Condition> child = new List<Condition>();
                     List<Condition> group = new List<Condition>();
                     
-                    Condition temp;
                     foreach (Condition item in current.GroupConditions)
                     {
-                        temp = item;
-                        if (temp.IsGroupCondition)
+                        if (item.IsGroupCondition)
                         {
-                            group.Add(temp);
-                            stack.Push(temp);
+                            group.Add(item);
+                            stack.Push(item);
                         }
                         else
-                            child.Add(temp);
+                            child.Add(item);
                     }
 
                     // Lists are rebuilt in place instead of being replaced. Other references to
@@ -767,13 +765,11 @@ namespace PELDEBEX.Client.Search.Main
 
                     foreach (Condition item in child)
                     {
-                        temp = item;
-                        current.GroupConditions.Add(temp);
+                        current.GroupConditions.Add(item);
                     }
                     foreach (Condition item in group)
                     {
-                        temp = item;
-                        current.GroupConditions.Add(temp);
+                        current.GroupConditions.Add(item);
                     }
                 }
             }
@@ -1095,7 +1091,7 @@ namespace PELDEBEX.Client.Search.Main
             FieldNameCaption item;
             foreach (String field in fields)
             {
-                caption = Language.LanguageService.GetString(String.Format("Search.Caption.{0}.{1}", type.ToString(), field.ToString()));
+                caption = Language.LanguageService.GetString(String.Format("Search.Caption.{0}.{1}", type, field));
                 item = new FieldNameCaption(type, field, caption);
                 combo.Properties.Items.Add(item);
             }

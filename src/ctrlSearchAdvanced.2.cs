@@ -174,8 +174,7 @@ namespace PELDEBEX.Client.Search.Main
         private System.EventArgs OnGetAdvancedSearchCondition(string key, object sender, System.EventArgs e)
         {
             // Before Load, and with no Set call, m_conditions is still null here.
-            AdvancedSearchConditionArgs args = new AdvancedSearchConditionArgs(m_conditions);
-            return args;
+            return new AdvancedSearchConditionArgs(m_conditions);
         }
 
         private System.EventArgs OnSetAdvancedSearchCondition(string key, object sender, System.EventArgs e)
@@ -260,7 +259,7 @@ namespace PELDEBEX.Client.Search.Main
         private void m_tabControl_SelectedPageChanged(object sender, DevExpress.XtraTab.TabPageChangedEventArgs e)
         {
             // Delete is enabled only while some page is selected.
-            m_cmdDeleteConditionPage.Enabled = m_tabControl.SelectedTabPage == null ? false : true;
+            m_cmdDeleteConditionPage.Enabled = m_tabControl.SelectedTabPage != null;
         }
 
         private void LanguageService_OnLanguageChanged(object sender, string newLanguage)

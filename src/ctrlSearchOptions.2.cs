@@ -431,9 +431,9 @@ namespace PELDEBEX.Client.Search.Main
 
         public override void RegisterHandlers()
         {
-            AddSupportedAction("Search.Supportedkeys.SetSearchOptions", new ActionModuleHandler(OnSetSearchOptions));
-            AddSupportedAction("Search.Supportedkeys.GetSearchOptions", new ActionModuleHandler(OnGetSearchOptions));
-            AddSupportedAction("Search.Supportedkeys.ShowResultTypes", new ActionModuleHandler(OnShowResultTypes));
+            AddSupportedAction(ActionID.ACTION_SEARCH_OPTIONS_SET, new ActionModuleHandler(OnSetSearchOptions));
+            AddSupportedAction(ActionID.ACTION_SEARCH_OPTIONS_GET, new ActionModuleHandler(OnGetSearchOptions));
+            AddSupportedAction(ActionID.ACTION_SEARCH_OPTIONS_REFRESH, new ActionModuleHandler(OnShowResultTypes));
         }
 
         /// <summary>
@@ -534,7 +534,7 @@ namespace PELDEBEX.Client.Search.Main
             // and FieldWidths must be set before the control loads.
             m_cboType.SelectedIndex = 0;
             m_cboDateRange.SelectedItem = IndexLib.GetDateRange(SearchOptions.DateRange);
-            m_spinEditLastNumberOfDays.Value = (decimal)SearchOptions.LastNumberOfDays;
+            m_spinEditLastNumberOfDays.Value = SearchOptions.LastNumberOfDays;
             // EditValue is set to an int, and the page size handler casts EditValue back to int.
             m_cboNumPerPage.EditValue = SearchOptions.PageSize;
         }
@@ -619,9 +619,8 @@ namespace PELDEBEX.Client.Search.Main
 
             IList<string> invalidReferences = new List<string>();
 
-            foreach (string item in selectedFields)
+            foreach (string field in selectedFields)
             {
-                string field = item;
                 FieldNameCaption fc = new FieldNameCaption(m_selectedType, field, null);
 
                 // A null caption marks a stored field name that no longer resolves for this type.
@@ -634,17 +633,14 @@ namespace PELDEBEX.Client.Search.Main
 
             // These removals run only after the first loop ends, because removing from
             // selectedFields while enumerating it would throw.
-            foreach (string item in invalidReferences)
+            foreach (string field in invalidReferences)
             {
-                string field = item;
-
                 SearchOptions.FieldNames[m_selectedType].Remove(field);
             }
 
             m_lstAvailableFields.Items.Clear();
-            foreach (string item in IndexLib.GetResultFields(m_selectedType))
+            foreach (string field in IndexLib.GetResultFields(m_selectedType))
             {
-                string field = item;
                 // selectedFields is the same list held in SearchOptions, so names removed above
                 // are already gone from it here.
                 if (!selectedFields.Contains(field))
