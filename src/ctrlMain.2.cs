@@ -136,7 +136,7 @@ namespace PELDEBEX.Client.Search.Main
             m_cmdFind.Click += m_cmdFind_Click;
             m_cmdBulkEmail.Click += new System.EventHandler(m_cmdBulkEmail_Click);
 
-            m_lvwResultTypes.SelectedIndexChanged += m_lvwTypes_SelectedIndexChanged;
+            m_lvwResultTypes.SelectedIndexChanged += m_lvwResultTypes_SelectedIndexChanged;
             m_gridView.FocusedRowChanged += m_gridView_FocusedRowChanged;
             m_gridView.DoubleClick += m_gridView_DoubleClick;
             m_ctrlPageNavigator.ButtonClick += m_ctrlPageNavigator_ButtonClick;
@@ -334,7 +334,7 @@ namespace PELDEBEX.Client.Search.Main
                 m_searchResult = resNewPage;
 
                 // Fill the table
-                m_lvwTypes_SelectedIndexChanged(m_lvwResultTypes, null);
+                m_lvwResultTypes_SelectedIndexChanged(m_lvwResultTypes, null);
             }
             else
             {
@@ -364,7 +364,7 @@ namespace PELDEBEX.Client.Search.Main
 
         #endregion
 
-        private void m_lvwTypes_SelectedIndexChanged(object sender, EventArgs e)
+        private void m_lvwResultTypes_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Reset the data table
             m_resultData.Rows.Clear();
